@@ -1,0 +1,7 @@
+namespace Telerik.Sso.Browser
+{
+    public interface IBrowserLauncher
+    {
+        void Launch(string url);
+    }
+}

@@ -1,0 +1,9 @@
+using Telerik.Entitlement.DataModels;
+
+namespace Telerik.Entitlement
+{
+    public interface IEntitlementServiceClient: IEntitlementServiceClientConfig
+    {
+        SubscriptionRemainder[] GetSubscriptionRemainders(int daysAgo, int daysAfter);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.Entitlement
+{
+    public interface IEntitlementServiceClientConfig
+    {
+        IEntitlementServiceClient SetEnvironment(string environment = null);
+    }
+}

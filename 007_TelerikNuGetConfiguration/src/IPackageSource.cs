@@ -1,0 +1,18 @@
+using System;
+using NuGet.Configuration;
+
+namespace Telerik.NuGet.Configuration
+{
+    public interface IPackageSource
+    {
+        Uri SourceUri { get; }
+
+        string Name { get; }
+
+        bool AreCredentialsSaved { get; }
+
+        PackageSourceCredential Credentials { get; }
+
+        void AddCredentials(string username, string password, bool storePasswordInClearText);
+    }
+}

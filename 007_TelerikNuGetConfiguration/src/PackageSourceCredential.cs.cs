@@ -1,0 +1,65 @@
+namespace Telerik.NuGet.Configuration
+{
+  internal class PackageSourceCredential : IPackageSourceCredential
+  {
+    private readonly global::NuGet.Configuration.PackageSourceCredential credentials;
+    public PackageSourceCredential(string source, string username, string password, bool storePasswordInClearText)
+    {
+      // FromUserInput takes the password as typed; the clear-text flag decides whether the NuGet
+      // credential treats it as clear or stored form.
+      this.credentials = global::NuGet.Configuration.PackageSourceCredential.FromUserInput(source, username, password, storePasswordInClearText);
+  }
+    public global::NuGet.Configuration.PackageSourceCredential Credentials
+    {
+        get
+        {
+            return this.credentials;
+        }
+    }
+    public string Username
+    {
+      get
+      {
+        return this.Credentials.Username;
+      }
+    }
+    public string PasswordText
+    {
+      get
+      {
+        // Same value as Password; both read the wrapped credential's Password, so neither is ever
+        // decoded here.
+        return this.Credentials.Password;
+      }
+    }
+    public bool IsPasswordClearText
+    {
+      get
+      {
+        return this.Credentials.IsPasswordClearText;
+      }
+    }
+    public string Password
+    {
+      get
+      {
+        return this.Credentials.Password;
+      }
+    }
+    public string Source
+    {
+      get
+      {
+        return this.Credentials.Source;
+      }
+    }
+
+    /// <summary>
+    /// Validity is decided entirely by the wrapped NuGet credential.
+    /// </summary>
+    public bool IsValid()
+    {
+      return this.Credentials.IsValid();
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.ErrorLogAnalysis
+{
+    public class Constants
+    {
+        public const string UnknownErrorCategoryString = "Unknown";
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Telerik.CommonInstaller.ErrorLogAnalysis.DataModels
+{
+    public class ErrorClassifier
+    {
+        public List<ErrorCategory> ErrorCategories { get; set; }
+    }
+}

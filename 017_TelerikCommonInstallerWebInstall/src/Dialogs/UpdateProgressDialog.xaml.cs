@@ -1,0 +1,18 @@
+/*
+ * Window shown during an update; its code only loads the XAML, so everything it displays is
+ * defined there.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using Telerik.CommonInstaller.Application.Localization;
+
+namespace Telerik.CommonInstaller.WebInstaller.Dialogs
+{
+    public partial class UpdateProgressDialog : Window
+    {
+        public UpdateProgressDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

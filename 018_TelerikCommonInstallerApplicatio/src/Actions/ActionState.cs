@@ -1,0 +1,11 @@
+namespace Telerik.CommonInstaller.Application.Actions
+{
+    public enum ActionState
+    {
+        NotStarted,
+        InProgress,
+        Completed,
+        Cancelled,
+        Failed
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.Actions.PostInstallActions
+{
+    public interface IPostInstallAction
+    {
+        string Title { get; }                                                   
+        void Execute();       
+    }
+}

@@ -1,0 +1,18 @@
+using Telerik.CommonInstaller.Application.Services;
+using Telerik.CommonInstaller.Application.DataModel;
+
+namespace Telerik.CommonInstaller.Application.Actions.ProductActions
+{
+    public class ProductInstallAction : ProductInstallActionBase
+    {
+        public ProductInstallAction(ProductVersion product)
+            :base(product)
+        {
+        }
+
+        protected override InstallActionBase GetInstallAction(ProductVersion product)
+        {
+            return new InstallAction(product, false);
+        }
+    }
+}

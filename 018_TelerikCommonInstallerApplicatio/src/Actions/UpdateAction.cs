@@ -1,0 +1,39 @@
+using Telerik.CommonInstaller.Application.DataModel;
+using Telerik.CommonInstaller.Application.Exceptions;
+using Telerik.CommonInstaller.Application.Helpers.OperationMetadata;
+using Telerik.OperationFramework.Interfaces;
+
+namespace Telerik.CommonInstaller.Application.Actions
+{
+	/// <summary>
+	/// Represents update action.
+	/// </summary>
+	public class UpdateAction : InstallActionBase
+	{
+		#region Constructors
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="UpdateAction"/> class.
+		/// </summary>
+		/// <param name="product">The product.</param>
+		public UpdateAction(ProductVersion product)
+			: base(product)
+		{
+		}
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Gets the operation sequence cookie.
+		/// </summary>
+		/// <returns></returns>
+		protected override IOperationSequenceCookie GetSequenceCookie()
+		{
+			return ProductInstaller.Instance.InstallProduct(Product, false);
+		}
+
+	    #endregion
+	}
+}

@@ -1,0 +1,11 @@
+namespace Telerik.CommonInstaller.Application
+{
+    public static class Constants
+    {
+        public const string ApplicationProtocolKey = "ApplicationProtocol";
+
+        public const string ApplicationNameKey = "ApplicationName";
+
+        public const string SplashScreenKey = "SplashScreen";
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Application.DataModel.ControlPanel
+{
+	public enum RenewalState
+	{
+		EarlyRenewal,
+		LateRenewal,
+        ReturningCustomer
+	}
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.Application.DataModel.Features.FeatureConditions
+{
+    public interface IFeatureCondition
+    {
+        bool ReevaluateSelection(Feature feature);
+    }
+}

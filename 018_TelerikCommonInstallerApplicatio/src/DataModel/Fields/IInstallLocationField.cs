@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.Application.DataModel.Fields
+{
+    public interface IInstallLocationField : IField
+    {
+        string InstallLocation { get; set; }
+    }
+}

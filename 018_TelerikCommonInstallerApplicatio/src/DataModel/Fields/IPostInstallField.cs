@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.Application.DataModel.Fields
+{
+    public interface IPostInstallField : IField
+    {
+        string Id { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using Telerik.CommonInstaller.DataModels.Interfaces;
+
+namespace Telerik.CommonInstaller.Application.DataModel
+{
+    public interface IInstallable
+    {
+        IInstallInfo InstallInfo { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telerik.CommonInstaller.Application.DataModel
+{
+    public interface IInstallationArbiter
+    {
+        bool ShouldInstall { get; }
+
+        bool ShouldModify { get; }
+
+        bool ShouldRemove { get; }
+    }
+}

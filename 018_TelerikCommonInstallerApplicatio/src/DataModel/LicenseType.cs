@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Application.DataModel
+{
+    public enum LicenseType
+    {
+        Free,
+        Trial,
+        Purchase
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.Application.DataModel
+{
+    public enum ProductVersionRelation
+    {
+        None,
+        PreviousVersion,
+        ParallelPreviousVersion,
+        NewerVersion,
+        Identical,
+        ConflictingVersion
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.DiskCostEstimation
+{
+    public enum PackageType
+    {
+        Product,
+        Prerequisite
+    }
+}

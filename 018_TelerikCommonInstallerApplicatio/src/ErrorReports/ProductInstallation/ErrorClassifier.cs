@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation
+{
+    public enum ErrorClassifier
+    {
+        NotClassified,
+        TelerikProductInstallation,
+        NonTelerikProductInstallation,
+        TelerikProductDownload,
+        NonTelerikProductDownload,
+        ApplicationError
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.Estimation
+{
+    public enum PackageType
+    {
+        Product,
+        Prerequisite
+    }
+}

@@ -1,0 +1,17 @@
+namespace Telerik.CommonInstaller.Application.Helpers
+{
+    public enum DialogOption
+    {
+        OK,
+        Cancel,
+        Close,
+        Retry,
+        Yes,
+        No,
+        Abort,
+        Ignore,
+        None,
+        Minimize,
+        Proceed
+    }
+}

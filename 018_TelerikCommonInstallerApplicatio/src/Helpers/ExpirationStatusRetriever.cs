@@ -1,0 +1,42 @@
+using System;
+using Telerik.CommonInstaller.Application.DataModel;
+
+namespace Telerik.CommonInstaller.Application.Helpers
+{
+    public class ExpirationStatusRetriever
+    {
+        private readonly DateTime now;
+        private readonly int thresholdInDays;
+
+        public ExpirationStatusRetriever()
+            : this(DateTime.Now, SubscriptionConstants.DefaultOffset)
+        {
+        }
+
+        public ExpirationStatusRetriever(DateTime now, int threshold)
+        {
+            this.now = now;
+            thresholdInDays = threshold;
+        }
+
+        public ExpirationStatus GetStatus(DateTime expirationDate)
+        {
+            if (expirationDate <= now)
+            {
+                if (expirationDate + TimeSpan.FromDays(thresholdInDays) >= now)
+                {
+                    return ExpirationStatus.RecentlyExpired;
+                }
+
+                return ExpirationStatus.LongExpired;
+            }
+
+            if (expirationDate - TimeSpan.FromDays(thresholdInDays) <= now)
+            {
+                return ExpirationStatus.AboutToExpire;
+            }
+
+            return ExpirationStatus.NotExpired;
+        }
+    }
+}

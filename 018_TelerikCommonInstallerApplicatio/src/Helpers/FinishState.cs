@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Application.Helpers
+{
+    public enum FinishState
+    {
+        Success,
+        Failed,
+        Cancelled
+    }
+}

@@ -1,0 +1,22 @@
+using Telerik.CommonInstaller.DataModels.Interfaces;
+using Telerik.CommonInstaller.Detection;
+
+namespace Telerik.CommonInstaller.Application.Helpers
+{
+    internal static class IProductExtensions
+    {
+        public static InstallationState GetInstallationState(this IInstallInfo telerikProduct)
+        {
+            InstallationStateCache detectableComponentVisitor = new InstallationStateCache();
+            foreach (IInstallPackage package in telerikProduct.InstallPackages)
+            {
+                if (detectableComponentVisitor.GetInstallationState(package.Installer) == InstallationState.Installed)
+                {
+                    return InstallationState.Installed;
+                }
+            }
+
+            return InstallationState.NotInstalled;
+        }
+    }
+}

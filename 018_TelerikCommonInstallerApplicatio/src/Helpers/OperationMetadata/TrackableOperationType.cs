@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.Helpers.OperationMetadata;
+
+public enum TrackableOperationType
+{
+    Installation,
+    Uninstallation,
+    Download,
+}

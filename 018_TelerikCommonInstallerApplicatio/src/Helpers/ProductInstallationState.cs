@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.Helpers;
+
+public enum ProductInstallationState
+{
+    FullyInstalled,
+    PartiallyInstalled,
+    NotInstalled
+}

@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector
+{
+    public enum InstallerRelation
+    {
+        None,
+        PreviousVersion,
+        ParallelPreviousVersion,
+        ConflictingVersion,
+        NewerVersion,
+        Identical
+    }
+}

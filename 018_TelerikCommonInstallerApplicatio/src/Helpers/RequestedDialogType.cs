@@ -1,0 +1,10 @@
+namespace Telerik.CommonInstaller.Application.Helpers;
+
+public enum RequestedDialogType
+{
+    Default,
+    InstallationInProgress,
+    RestartRequired,
+    DownloadRetryRequest,
+    Cancel
+}

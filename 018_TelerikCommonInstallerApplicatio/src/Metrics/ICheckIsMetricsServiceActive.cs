@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.Application.Metrics
+{
+    public interface ICheckIsMetricsServiceActive
+    {
+        bool CheckIsMetricsServiceActive();
+    }
+}

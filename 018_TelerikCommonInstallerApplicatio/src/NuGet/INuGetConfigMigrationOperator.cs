@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Application.NuGet;
+
+public interface INuGetConfigMigrationOperator
+{
+    bool CheckIsLegacyTelerikSourceAvailable();
+
+    void DeleteAllLegacyTelerikSources();
+}

@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Application.Scheduling
+{
+    public enum TriggerType
+    {
+        Daily,
+        Weekly,
+        Monthly
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telerik.CommonInstaller.Application.Services
+{
+    public enum AccountStatus
+    {
+        Activated,
+        Deactivated,
+        Pending,
+        NotExisting
+    }
+}

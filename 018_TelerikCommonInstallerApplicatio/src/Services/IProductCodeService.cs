@@ -1,0 +1,8 @@
+using Telerik.CommonInstaller.DataModels;
+
+namespace Telerik.CommonInstaller.Application.Services;
+
+public interface IProductCodeService
+{
+    string SingleSelectionProductCode { get; }
+}

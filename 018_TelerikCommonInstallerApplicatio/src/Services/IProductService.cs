@@ -1,0 +1,8 @@
+using Telerik.CommonInstaller.Application.DataModel;
+
+namespace Telerik.CommonInstaller.Application.Services;
+
+public interface IProductService
+{
+    ProductCollection GetControlPanelProductCollection();
+}

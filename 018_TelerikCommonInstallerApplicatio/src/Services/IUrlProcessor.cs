@@ -1,0 +1,6 @@
+namespace Telerik.CommonInstaller.Application.Services;
+
+public interface IUrlProcessor
+{
+    string GetProcessedUrl(string url);
+}

@@ -1,0 +1,7 @@
+namespace Telerik
+{
+    public interface ICurrentProcessWindow
+    {
+        void ShowWindow();
+    }
+}

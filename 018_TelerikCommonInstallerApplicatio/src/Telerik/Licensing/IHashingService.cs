@@ -1,0 +1,7 @@
+namespace Telerik.Licensing
+{
+    internal interface IHashingService
+    {
+        string Sha256(string input);
+    }
+}

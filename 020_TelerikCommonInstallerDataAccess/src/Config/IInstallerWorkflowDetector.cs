@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess.Config
+{
+    public interface IInstallerWorkflowDetector
+    {
+        bool IsRegistrationDisabled { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess.Exceptions
+{
+    public interface IServiceCallException
+    {
+        string Url { get; }
+    }
+}

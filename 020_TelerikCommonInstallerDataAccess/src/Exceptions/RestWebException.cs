@@ -1,0 +1,15 @@
+using System.Net;
+
+namespace Telerik.CommonInstaller.DataAccess.Exceptions
+{
+    public class RestWebException : WebException, IServiceCallException
+    {
+        public RestWebException(string url, WebException innerException)
+            : base(url, innerException, innerException.Status, innerException.Response)
+        {
+            this.Url = url;
+        }
+
+        public string Url { get; private set; }
+    }
+}

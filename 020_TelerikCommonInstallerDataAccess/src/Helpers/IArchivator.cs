@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess.Helpers
+{
+    public interface IArchivator
+    {
+        byte[] Compress(byte[] value);
+    }
+}

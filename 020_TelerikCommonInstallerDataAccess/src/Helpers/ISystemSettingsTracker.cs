@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess.Helpers
+{
+    public interface ISystemSettingsTracker
+    {
+        void TrackDisplays();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess
+{
+    public interface ILogEvent
+    {
+        string GetLogType();
+    }
+}

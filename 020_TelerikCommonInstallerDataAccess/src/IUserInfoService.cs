@@ -1,0 +1,9 @@
+using Telerik.REST.Client.Models;
+
+namespace Telerik.CommonInstaller.DataAccess
+{
+    public interface IUserInfoService
+    {
+        string GetUserCountry(AccessToken userAccessToken);
+    }
+}

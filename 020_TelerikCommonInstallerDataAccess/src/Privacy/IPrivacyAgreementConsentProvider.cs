@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataAccess.Privacy
+{
+    public interface IPrivacyAgreementConsentProvider
+    {
+        bool ConsentProvided { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.DataAccess
+{
+    /// <summary>
+    /// The signup status.
+    /// </summary>
+    public enum SignupStatus
+    {
+        Success,
+        Conflict,
+        Failure
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.DataModels.Detection
+{
+    public class AndListDetectionInfo : DetectionInfoBase
+    {
+        [XmlElement("DetectionRef", typeof(DetectionRef))]
+        public List<DetectionRef> DetectionRefList { get; set; }
+
+        [XmlIgnore]
+        public IList<DetectionInfoBase> DetectionList { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataModels.Detection
+{
+    public interface IDetectableComponent
+    {
+        DetectionInfoBase DetectionInfo { get; }
+    }
+}

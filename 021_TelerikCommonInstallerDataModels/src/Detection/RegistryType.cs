@@ -1,0 +1,14 @@
+namespace Telerik.CommonInstaller.DataModels.Detection
+{
+    public enum RegistryType
+    {
+        CurrentUser,
+        LocalMachine
+    }
+
+    public enum RegistryPlatform
+    {
+        X86,
+        X64
+    }
+}

@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.DataModels
+{
+    public abstract class DownloadSourceKind
+    {
+    }
+}

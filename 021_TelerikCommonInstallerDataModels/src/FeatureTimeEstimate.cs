@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.DataModels
+{
+    public class FeatureTimeEstimate
+    {
+        [XmlAttribute]
+        public string Id { get; set; }
+
+        [XmlAttribute]
+        public int Estimate { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telerik.CommonInstaller.DataModels.Installation
+{
+    public class SitefinityInputFieldInfo : InputFieldInfo
+    {
+        public SitefinityInputFieldInfo()
+			: base()
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.DataModels.PostInstallerActions
+{
+    public class PostInstallActionRef
+    {
+        [XmlAttribute]
+        public int Id { get; set; }
+    }
+}

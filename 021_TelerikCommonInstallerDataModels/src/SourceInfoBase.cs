@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.DataModels
+{
+    public class SourceInfoBase
+    {
+        public long RequiredSpaceInBytes { get; set; }
+    }
+}

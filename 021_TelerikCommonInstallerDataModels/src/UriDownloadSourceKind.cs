@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.DataModels
+{
+    public class UriDownloadSourceKind : DownloadSourceKind
+    {
+        [XmlAttribute]
+        public string Uri { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Contract for recording the details of one detected Visual Studio instance.
+ */
+using Telerik.VisualStudio.Detection;
+
+namespace Telerik.CommonInstaller.Detection.Helpers
+{
+    internal interface IVSInfoLogger
+    {
+        void LogInfo(IVisualStudioInfo info);
+    }
+}

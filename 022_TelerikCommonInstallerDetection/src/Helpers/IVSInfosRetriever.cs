@@ -1,0 +1,13 @@
+/*
+ * Contract for listing every Visual Studio instance the detector should consider.
+ */
+using System.Collections.Generic;
+using Telerik.VisualStudio.Detection;
+
+namespace Telerik.CommonInstaller.Detection.Helpers
+{
+    internal interface IVSInfosRetriever
+    {
+        IEnumerable<IVisualStudioInfo> GetAllVSInfos();
+    }
+}

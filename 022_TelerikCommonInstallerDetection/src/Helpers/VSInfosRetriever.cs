@@ -1,0 +1,19 @@
+/*
+ * Gets every Visual Studio instance info from the detection library, creating a new library
+ * detector on each call.
+ */
+using System.Collections.Generic;
+using Telerik.VisualStudio.Detection;
+
+namespace Telerik.CommonInstaller.Detection.Helpers
+{
+    internal class VSInfosRetriever : IVSInfosRetriever
+    {
+        public IEnumerable<IVisualStudioInfo> GetAllVSInfos()
+        {
+            var vsDetector = new global::Telerik.VisualStudio.Detection.VisualStudioDetector();
+
+            return vsDetector.GetVisualStudioInfos();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Installation.Exe
+{
+    public enum ExeInstallerResultType
+    {
+        Success,
+        Failure,
+        RestartRequired
+    }
+}

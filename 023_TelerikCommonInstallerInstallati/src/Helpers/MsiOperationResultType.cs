@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Installation.Helpers
+{
+    public enum MsiOperationResultType
+    {
+        Success,
+        FatalError,
+        Canceled
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces
+{
+    public interface IView
+    {
+        void Close();
+    }
+}

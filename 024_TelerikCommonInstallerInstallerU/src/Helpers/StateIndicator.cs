@@ -1,0 +1,10 @@
+namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
+{
+    public enum StateIndicator
+    {
+        Full,
+        Partial,
+        None,
+        Blocked
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Telerik.CommonInstaller.InstallerUIBase.Navigation
+{
+    public class NavigationEventArgsBase : EventArgs
+    {
+    }
+}

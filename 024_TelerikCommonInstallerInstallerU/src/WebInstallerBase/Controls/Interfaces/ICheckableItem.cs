@@ -1,0 +1,11 @@
+using System;
+
+namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.Controls.Interfaces
+{
+    public interface ICheckableItem
+    {
+        event EventHandler IsCheckedChanged;
+        String Name { get; }
+        Boolean IsChecked { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.Operations.Installation.Msi
+{
+    public enum MsiInstallationOperationType
+    {
+        Install,
+        Uninstall
+    }
+}

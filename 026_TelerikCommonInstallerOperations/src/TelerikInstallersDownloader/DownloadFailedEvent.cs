@@ -1,0 +1,9 @@
+using System;
+
+namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
+{
+    public class DownloadFailedEvent : DownloadEvent
+    {
+        public Exception[] Errors { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
+{
+    public class DownloadProtocolViolationEvent : SegmentEvent 
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
+{
+    public enum SegmentStatus
+    {
+        NotStarted,
+        InProgress,
+        Completed,
+        Cancelled,
+        Faulted,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telerik.CommonInstaller.Operations
+{
+    public enum TrackableOperationType
+    {
+        Installation,
+        Uninstallation,
+        Download
+    }
+}

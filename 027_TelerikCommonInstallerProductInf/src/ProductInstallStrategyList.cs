@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace Telerik.CommonInstaller.ProductInfoService {
+    using Telerik.CommonInstaller.DataModels;
+
+    [XmlRoot("ProductInstallStrategies")]
+    public class ProductInstallStrategyList {
+
+        [XmlElement("ProductInstallStrategy")]
+        public InstallStrategy[] ProductInstallStrategies { get; set; }
+    }
+}

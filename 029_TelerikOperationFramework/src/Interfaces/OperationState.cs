@@ -1,0 +1,12 @@
+namespace Telerik.OperationFramework.Interfaces
+{
+    public enum OperationState
+    {
+        Pending,
+        Suspended,
+        Running,
+        Completed,
+        Cancelled,
+        Failed
+    }
+}

@@ -1,0 +1,4 @@
+namespace Telerik.OperationFramework.ResourceOperation
+{
+    public delegate void ResourceAcquisitionCallback(object resourceToken);
+}

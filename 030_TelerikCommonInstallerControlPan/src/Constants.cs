@@ -1,0 +1,8 @@
+namespace Telerik.CommonInstaller.ControlPanel
+{
+    public static class Constants
+    {
+        public const string ImageFilePathFormatString = @"pack://siteoforigin:,,,/Resources/ProductImages/{0}";
+        public const string CollectionCodeSettingKey = "CurrentCollection";
+    }
+}

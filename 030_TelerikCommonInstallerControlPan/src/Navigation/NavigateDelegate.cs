@@ -1,0 +1,6 @@
+using Telerik.CommonInstaller.InstallerUIBase.Navigation;
+
+namespace Telerik.CommonInstaller.ControlPanel.Navigation
+{
+    public delegate void NavigateDelegate(NavigationEventArgsBase args);
+}

@@ -1,0 +1,23 @@
+using Telerik.CommonInstaller.InstallerUIBase.Navigation;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Telerik.CommonInstaller.ControlPanel.Pages
+{
+    /// <summary>
+    /// Interaction logic for LoginPage.xaml
+    /// </summary>
+    public partial class LoginPage : NavigationPageBase
+    {
+        public LoginPage()
+        {
+            this.InitializeComponent();
+        }
+
+        private void OnClick(object sender, RoutedEventArgs e)
+        {
+            var button = (Button)sender;
+            button.Focus();
+        }
+    }
+}
