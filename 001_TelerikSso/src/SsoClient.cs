@@ -485,7 +485,7 @@ namespace Telerik.Sso
 
         public void Dispose()
         {
-            this.httpListener?.Dispose();
+            ((IDisposable)this.httpListener)?.Dispose();
         }
     }
 }

@@ -10,9 +10,9 @@ namespace Telerik.NuGet.Configuration
         {
         }
 
-        public string ConfigurationFileRoot => base.Settings.Root;
+        public string ConfigurationFileRoot => base.Settings.GetConfigRoots().FirstOrDefault();
 
-        public string ConfigurationFileName => base.Settings.FileName;
+        public string ConfigurationFileName => System.IO.Path.GetFileName(base.Settings.GetConfigFilePaths().FirstOrDefault());
 
         public void SavePackageSources(IEnumerable<IPackageSource> sources)
         {

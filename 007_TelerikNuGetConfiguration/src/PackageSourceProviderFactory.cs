@@ -8,7 +8,7 @@ namespace Telerik.NuGet.Configuration
 {
     public class PackageSourceProviderFactory
     {
-        const string DefaultConfigFileName = "NuGet.config";
+        const string DefaultConfigFileName = "NuGet.Config";
         const string DefaultConfigFolderName = "NuGet";
 
         public IPackageSourceProvider GetCurrentUserPackageSourceProvider()
