@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml;
 using Telerik.CommonInstaller.SystemWrappers.FileSystem;
 using Telerik.CommonInstaller.SystemWrappers.Helpers;
+using Telerik.IO.FileSystem;
 
 namespace Telerik.CommonInstaller.DataAccess.Helpers;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Management;
+using Telerik.CommonInstaller.SystemWrappers.OperatingSystem;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {
@@ -7,7 +8,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
     {
         private const string ServicePackInfoPrefix = @"Service Pack ";
         
-        public static int GetServicePackVersion(this OperatingSystem os)
+        public static int GetServicePackVersion(this IOperatingSystem os)
         {
             int servicePackVersion = 0;
             if (string.IsNullOrEmpty(os.ServicePack) ||
@@ -20,7 +21,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
             return servicePackVersion;
         }
 
-        public static bool TryCheckIsWorkStation(this OperatingSystem os, out bool isWorkStation)
+        public static bool TryCheckIsWorkStation(this IOperatingSystem os, out bool isWorkStation)
         {
             try
             {

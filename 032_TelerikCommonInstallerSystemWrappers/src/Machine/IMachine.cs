@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.SystemWrappers.Machine
+{
+    public interface IMachine
+    {
+        string Id { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Telerik.CommonInstaller.SystemWrappers.OperatingSystem
+{
+    public interface IProcessDetector
+    {
+        bool DetectRunningProcess(string processName);
+    }
+}
