@@ -87,7 +87,7 @@ namespace Telerik.CommonInstaller.DataModels
                 ProductCode = metadata.ProductCode,
                 UpgradeCode = metadata.UpgradeCode,
                 VersionString = metadata.VersionString,
-                RequiredSpaceEstimate = metadata.RequiredSpaceEstimate / MByteSize,
+                RequiredSpaceEstimate = metadata.RequiredSpaceEstimate / (double)MByteSize,
                 TimeEstimate = InstallerTimeEstimates.SingleOrDefault(x => x.Id == metadata.TimeEstimateId),
                 HasRepair = metadata.HasRepair,
                 Prerequisites = metadata.PrerequisiteRefs
