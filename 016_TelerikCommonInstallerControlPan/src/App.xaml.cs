@@ -30,6 +30,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            RuntimeServiceClient.InitializeService(ApplicationName);
 
             try
             {

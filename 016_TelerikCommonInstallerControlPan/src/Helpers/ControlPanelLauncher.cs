@@ -22,7 +22,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
         /// start failures.
         /// </summary>
         private const int ERROR_CANCELLED = -2147467259;
-        private const string ControlPanelExecutable = "SeldaTor.exe";
+        private const string ControlPanelExecutable = "ProgressControlPanel.exe";
         private const string ControlPanelUpgradeCode = "72d919ce-a3dd-4df2-9b5b-cf94abd247ee";
 
         public static void Launch()

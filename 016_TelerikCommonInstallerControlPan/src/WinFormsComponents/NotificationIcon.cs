@@ -33,6 +33,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.WinFormsComponents
             InitializeIcon(updatesCount, subscriptionsCount);
 
             RemindMeTimer.Instance.Elapsed += RemindMeLaterTimer_Elapsed;
+            RemindMeTimer.Instance.Start();
         }
 
         public event Action RequestClose;
@@ -52,7 +53,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.WinFormsComponents
             notifyIcon = new NotifyIcon(components);
             
             // A missing resource makes this throw, and the caller reports that as an icon error.
-            var stream = Application.GetResourceStream(new Uri("pack://application:,,,/RaldaTo;component/Images/TelerikInstaller.ico")).Stream;
+            var stream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RaldaTo;component/Images/TelerikInstaller.ico")).Stream;
             notifyIcon.Icon = new System.Drawing.Icon(stream);
             notifyIcon.ContextMenuStrip = notifyIconContextMenu;
             notifyIcon.Text = ControlPanelNotifierName;
