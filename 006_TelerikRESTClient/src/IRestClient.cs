@@ -13,7 +13,7 @@ namespace Telerik.REST.Client
         AccessToken GetUserAccessToken();
         bool CheckIsRefreshTokenValid(string refreshToken);
         string ExecuteRequest(RequestOptions options, out WebHeaderCollection responseHeaders);
-        string ExecuteRequest(string url, string method, out WebHeaderCollection responseHeaders, string requestBody = null, bool skipAuthentication = false, bool executeAnonymously = false, bool shouldArchiveRequestBody = false);
+        string ExecuteRequest(string url, string method, out WebHeaderCollection responseHeaders, string requestBody = null, bool skipAuthentication = false, bool executeAnonymously = false, bool shouldArchiveRequestBody = false, bool isIgnoringServicePointError = false);
         Task<string> ExecuteRequestAsync(HttpMethod method, string requestUri, string requestBody, bool skipAuthentication, bool executeAnonymously, bool shouldArchiveRequestBody);
     }
 }

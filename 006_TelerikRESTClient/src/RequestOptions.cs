@@ -59,6 +59,11 @@ namespace Telerik.REST.Client
         public bool ShouldArchiveRequestBody { get; set; }
 
         /// <summary>
+        /// Specifies if a failure to set up the connection's service point is ignored.
+        /// </summary>
+        public bool IsIgnoringServicePointError { get; set; }
+
+        /// <summary>
         /// Gets or sets the request content type.
         /// </summary>
         public string ContentType { get; set; } = "application/json";

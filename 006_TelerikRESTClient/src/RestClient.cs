@@ -132,15 +132,17 @@ namespace Telerik.REST.Client
         /// <param name="skipAuthentication">If true, the request will not be signed even if there are user credentials.</param>
         /// <param name="executeAnonymously">If true, the request will be signed with as app only user.</param>
         /// <param name="shouldArchiveRequestBody">If true, the request body will be gzipped.</param>
+        /// <param name="isIgnoringServicePointError">If true, a failure to set up the connection's service point does not stop the request.</param>
         /// <returns>The endpoint's response body.</returns>
-        public string ExecuteRequest(string url, string method, out WebHeaderCollection responseHeaders, string requestBody = null, bool skipAuthentication = false, bool executeAnonymously = false, bool shouldArchiveRequestBody = false)
+        public string ExecuteRequest(string url, string method, out WebHeaderCollection responseHeaders, string requestBody = null, bool skipAuthentication = false, bool executeAnonymously = false, bool shouldArchiveRequestBody = false, bool isIgnoringServicePointError = false)
         {
             RequestOptions options = new RequestOptions(url, method)
             {
                 RequestBody = requestBody,
                 SkipAuthentication = skipAuthentication,
                 ExecuteAnonymously = executeAnonymously,
-                ShouldArchiveRequestBody = shouldArchiveRequestBody
+                ShouldArchiveRequestBody = shouldArchiveRequestBody,
+                IsIgnoringServicePointError = isIgnoringServicePointError
             };
 
             return this.ExecuteRequest(options, out responseHeaders);
@@ -420,7 +422,14 @@ namespace Telerik.REST.Client
         private HttpWebRequest PrepareRequest(RequestOptions options, string token)
         {
             HttpWebRequest webRequest = (HttpWebRequest)HttpWebRequest.Create(options.Url);
-            webRequest.ServicePoint.Expect100Continue = false;
+            try
+            {
+                webRequest.ServicePoint.Expect100Continue = false;
+            }
+            catch when (options.IsIgnoringServicePointError)
+            {
+            }
+
             webRequest.Accept = options.Accept;
             webRequest.UserAgent = options.UserAgent;
             webRequest.PreAuthenticate = true;
