@@ -3,5 +3,7 @@ namespace Telerik.CommonInstaller.DataAccess.Config
     public interface IInstallerWorkflowDetector
     {
         bool IsRegistrationDisabled { get; }
+
+        string GetABTestWorkflow();
     }
 }

@@ -6,10 +6,16 @@ namespace Telerik.CommonInstaller.DataAccess.Config
     {
         private const string RegistrationWorkflowTypeKey = "RegistrationWorkflowType";
         private const string NoRegistrationWorkflow = "NoRegistration";
+        private const string ABTestWorkflowKey = "ABTestWorkflow";
 
         public bool IsRegistrationDisabled
         {
             get { return ConfigurationManager.AppSettings[RegistrationWorkflowTypeKey] == NoRegistrationWorkflow; }
+        }
+
+        public string GetABTestWorkflow()
+        {
+            return ConfigurationManager.AppSettings[ABTestWorkflowKey];
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Telerik.Exceptions;
 
 namespace Telerik.CommonInstaller.DataAccess.Exceptions
 {

@@ -3,11 +3,11 @@ using System.Net;
 
 namespace Telerik.CommonInstaller.DataAccess.Exceptions
 {
-    public class InnerExceptionSearcher
+    public static class InnerExceptionSearcher
     {
         private const string SslExceptionErrorMessageSubstring = "SSL/TLS";
 
-        public static Exception GetInnerMostException(Exception e)
+        public static Exception GetInnerMostException(this Exception e)
         {
             if (e.InnerException == null)
             {
@@ -16,7 +16,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
             return GetInnerMostException(e.InnerException);
         }
 
-        public static WebException GetInnerWebException(Exception exception)
+        public static WebException GetInnerWebException(this Exception exception)
         {
             if (exception is WebException)
             {
@@ -29,7 +29,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
             return GetInnerWebException(exception.InnerException);
         }
 
-        public static Exception GetFirstInnerExceptionOfType<Type>(Exception e)
+        public static Exception GetFirstInnerExceptionOfType<Type>(this Exception e)
         {
             if (e == null)
             {
@@ -42,7 +42,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
             return GetFirstInnerExceptionOfType<Type>(e.InnerException);
         }
 
-        public static Exception GetInnerMostExceptionOfType<Type>(Exception e)
+        public static Exception GetInnerMostExceptionOfType<Type>(this Exception e)
         {
             if (e == null)
             {
@@ -56,7 +56,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
             return GetInnerMostExceptionOfType<Type>(e.InnerException);
         }
 
-        public static bool CheckSslTlsErrorExists(Exception[] exceptions)
+        public static bool CheckSslTlsErrorExists(this Exception[] exceptions)
         {
             foreach (var exception in exceptions)
             {
@@ -68,7 +68,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
             return false;
         }
 
-        public static bool CheckIsSslTlsError(Exception exception)
+        public static bool CheckIsSslTlsError(this Exception exception)
         {
             if (GetInnerWebException(exception) != null && CheckIsSslTlsException(exception))
             {

@@ -1,5 +1,6 @@
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using System;
+using Telerik.Exceptions;
 using System.Net;
 
 namespace Telerik.CommonInstaller.DataAccess.Exceptions

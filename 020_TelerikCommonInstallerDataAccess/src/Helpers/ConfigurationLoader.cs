@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 
@@ -5,6 +6,10 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers;
 
 public static class ConfigurationLoader
 {
+    // Set to a scheme, host and port (e.g. http://127.0.0.1:5000) to send every endpoint of the
+    // embedded configurations there, path kept; the shipped configurations stay as they are.
+    private const string ServicesAddressVariable = "COMMONINSTALLER_SERVICES_ADDRESS";
+
     public static System.Configuration.Configuration Load(string configurationFileResourceId)
     {
         string configurationFile = Path.GetTempFileName();
@@ -19,6 +24,25 @@ public static class ConfigurationLoader
             }
         }
         System.Configuration.ExeConfigurationFileMap fileMap = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = configurationFile };
-        return System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(fileMap, System.Configuration.ConfigurationUserLevel.None);
+        System.Configuration.Configuration configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(fileMap, System.Configuration.ConfigurationUserLevel.None);
+        PointAtServicesAddress(configuration.AppSettings.Settings);
+        return configuration;
+    }
+
+    private static void PointAtServicesAddress(System.Configuration.KeyValueConfigurationCollection settings)
+    {
+        string servicesAddress = Environment.GetEnvironmentVariable(ServicesAddressVariable);
+        if (string.IsNullOrEmpty(servicesAddress))
+        {
+            return;
+        }
+
+        foreach (System.Configuration.KeyValueConfigurationElement setting in settings)
+        {
+            if (setting.Value.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                setting.Value = new Uri(new Uri(servicesAddress), new Uri(setting.Value).PathAndQuery).AbsoluteUri;
+            }
+        }
     }
 }

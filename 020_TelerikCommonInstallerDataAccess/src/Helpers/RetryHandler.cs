@@ -12,7 +12,7 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers
         public static T Execute<T>(Func<T> func, Action<int, Exception> errorHandler, int retryCount = DefaultRetryCount)
         {
             var result = default(T);
-            Execute(() => result = func(), errorHandler, retryCount);
+            Execute(() => { result = func(); }, errorHandler, retryCount);
             return result;
         }
 

@@ -1,0 +1,7 @@
+namespace Telerik.Diagnostics
+{
+    public interface IProcessProxy
+    {
+        void RunAsShellUser(string exePath, string arguments);
+    }
+}

@@ -1,0 +1,17 @@
+using Telerik.CommonInstaller.DataAccess;
+using Xunit;
+
+namespace Telerik.CommonInstaller.Tests.P020
+{
+    public class CountryServiceTests
+    {
+        [Theory]
+        [InlineData("germany", true)]
+        [InlineData("Canada", false)]
+        [InlineData("Atlantis", false)]
+        public void DecidesAnEUCountryByItsNameIgnoringCase(string country, bool isEU)
+        {
+            Assert.Equal(isEU, CountryService.CheckIsEUCountry(country));
+        }
+    }
+}
