@@ -10,6 +10,7 @@ namespace Telerik.CommonInstaller.Tests.P020
         public void TheEmbeddedConfigurationsLoadAndTheServicesAddressPointsTheirEndpointsAtIt()
         {
             const string ServicesAddress = "http://localhost:8123";
+            string runAddress = Environment.GetEnvironmentVariable("COMMONINSTALLER_SERVICES_ADDRESS");
             Environment.SetEnvironmentVariable("COMMONINSTALLER_SERVICES_ADDRESS", ServicesAddress);
             try
             {
@@ -32,7 +33,7 @@ namespace Telerik.CommonInstaller.Tests.P020
             }
             finally
             {
-                Environment.SetEnvironmentVariable("COMMONINSTALLER_SERVICES_ADDRESS", null);
+                Environment.SetEnvironmentVariable("COMMONINSTALLER_SERVICES_ADDRESS", runAddress);
             }
         }
     }
