@@ -12,7 +12,6 @@ namespace WebServicesStandIn
     using System.IO.Compression;
     using System.Net;
     using System.Text;
-    using System.Web;
     using Newtonsoft.Json;
 
     public class Request
@@ -69,10 +68,10 @@ namespace WebServicesStandIn
 
             // The target is a path, or a whole URL when the request came through a proxy.
             var target = new Uri(new Uri("http://localhost/"), parts[1]);
-            var query = HttpUtility.ParseQueryString(target.Query);
+            var query = ParseForm(target.Query.TrimStart('?'));
             if ((headers["Content-Type"] ?? string.Empty).StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
             {
-                query.Add(HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body)));
+                query.Add(ParseForm(Encoding.UTF8.GetString(body)));
             }
 
             return new Request
@@ -83,6 +82,25 @@ namespace WebServicesStandIn
                 Headers = headers,
                 Body = body
             };
+        }
+
+        // name=value pairs joined by '&', escaped (System.Web's parser would swap Mono's configuration
+        // system in a process that hosts the server).
+        private static NameValueCollection ParseForm(string form)
+        {
+            var values = new NameValueCollection();
+            foreach (string pair in form.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                values.Add(Unescape(parts[0]), parts.Length > 1 ? Unescape(parts[1]) : string.Empty);
+            }
+
+            return values;
+        }
+
+        private static string Unescape(string value)
+        {
+            return Uri.UnescapeDataString(value.Replace('+', ' '));
         }
 
         private static string ReadLine(Stream stream)

@@ -27,7 +27,7 @@ namespace Telerik.CommonInstaller.Tests.P001
                 redirect = response.Headers["Location"];
             }
 
-            AccessToken token = client.GetAccessTokenFromUrl(redirect);
+            AccessToken token = MonoWebConfiguration.Kept(() => client.GetAccessTokenFromUrl(redirect));
 
             Assert.Equal("sso@example.test", token.UserInfo.Email);
             Assert.False(string.IsNullOrEmpty(token.RefreshToken));

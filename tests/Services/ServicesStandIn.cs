@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
+using Telerik.CommonInstaller.DataAccess;
 using WebServicesStandIn;
 
 namespace Telerik.CommonInstaller.Tests.Services
@@ -25,12 +26,28 @@ namespace Telerik.CommonInstaller.Tests.Services
         /// <summary>The data folder of the running server.</summary>
         public static string DataFolder
         {
-            get { return Server.Value == null ? null : Folder; }
+            get
+            {
+                GC.KeepAlive(Server.Value);
+                return Folder;
+            }
         }
 
         public static string Address
         {
             get { return Server.Value.Address; }
+        }
+
+        /// <summary>The programs' web service client, initialized once its endpoints point at the server.</summary>
+        public static RuntimeServiceClient RuntimeServiceClient
+        {
+            get
+            {
+                // It reads its endpoints when it is made: the server's address is set first.
+                GC.KeepAlive(Server.Value);
+                RuntimeServiceClient.InitializeService("Tests");
+                return RuntimeServiceClient.Instance;
+            }
         }
 
         public static void Write(string relativePath, string content)
