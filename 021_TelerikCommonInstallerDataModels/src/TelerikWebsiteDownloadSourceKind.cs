@@ -3,7 +3,7 @@ namespace Telerik.CommonInstaller.DataModels
 
     public enum LicenseType
     {
-        Free = 0, Trial = 1, Purchase = 2
+        Free = 0, Trial = 1, Purchase = 2, Subscription = 3
     }
 
     public class TelerikWebsiteDownloadSourceKind : DownloadSourceKind

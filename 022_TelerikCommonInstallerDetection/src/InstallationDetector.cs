@@ -19,6 +19,7 @@ using Telerik.CommonInstaller.SystemWrappers.OperatingSystem;
 using Telerik.CommonInstaller.SystemWrappers.Registry;
 using Telerik.CommonInstaller.SystemWrappers.Registry.Interfaces;
 using Telerik.CommonInstaller.SystemWrappers.Registry.Win32;
+using RegistryPlatform = Telerik.CommonInstaller.SystemWrappers.Registry.RegistryPlatform;
 using Telerik.CommonInstaller.Detection.Helpers;
 
 namespace Telerik.CommonInstaller.Detection

@@ -17,7 +17,6 @@ using Telerik.CommonInstaller.MsiWrappers.WindowsInstaller;
 using Telerik.CommonInstaller.SystemWrappers.OperatingSystem;
 using Telerik.CommonInstaller.SystemWrappers.Registry;
 using RegistryPlatform = Telerik.CommonInstaller.DataModels.Detection.RegistryPlatform;
-using RegistryRoot = Telerik.CommonInstaller.DataModels.Detection.RegistryRoot;
 
 namespace Telerik.CommonInstaller.Detection
 {

@@ -10,6 +10,7 @@ using System;
 using Telerik.CommonInstaller.DataModels.Detection;
 using System.Collections.Generic;
 using Telerik.CommonInstaller.SystemWrappers.Registry;
+using RegistryPlatform = Telerik.CommonInstaller.SystemWrappers.Registry.RegistryPlatform;
 using System.Linq;
 using System.Reflection;
 using Telerik.CommonInstaller.DataModels.Interfaces;

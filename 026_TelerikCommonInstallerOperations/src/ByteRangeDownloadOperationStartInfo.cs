@@ -54,7 +54,7 @@ namespace Telerik.CommonInstaller.Operations
         protected override OperationBase CreateOperation()
         {
             // The new operation receives this start info itself.
-            return new ByteRangeDownloadOperation(this);
+            return new Telerik.Installers.Downloader.ByteRangeDownloadOperation(this);
         }
     }
 }

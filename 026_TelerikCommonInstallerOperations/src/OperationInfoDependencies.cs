@@ -16,7 +16,6 @@ using Telerik.CommonInstaller.Operations.Installation.Msi;
 using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
 using Telerik.OperationFramework.Operation;
-using Telerik.OperationFramework.OperationSet;
 
 namespace Telerik.CommonInstaller.Operations
 {

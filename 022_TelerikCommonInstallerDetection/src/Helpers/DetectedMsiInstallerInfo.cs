@@ -2,7 +2,7 @@
  * Represents an MSI product found on the machine as an installer description, so it can be handled
  * through the same IMsiInstallerInfo contract as configured installers. Name, version, product
  * code and upgrade code are fixed at construction. Every other member returns a fixed default (no
- * input fields, prerequisites, conditions or repair, zero space, RemovePrevious upgrade) or is a
+ * input fields, prerequisites, conditions or repair, zero space, single-version upgrade) or is a
  * settable property that stays null until assigned. Detection always uses the product code.
  */
 using Telerik.CommonInstaller.DataModels;
@@ -54,7 +54,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
 
         public IDictionary<string, string> AdditionalParameters { get; set; }
 
-        public UpgradeStrategy UpgradeStrategy => UpgradeStrategy.RemovePrevious;
+        public UpgradeStrategy UpgradeStrategy => UpgradeStrategy.SingleVersionInstalled;
 
         public bool Hidden => false;
 

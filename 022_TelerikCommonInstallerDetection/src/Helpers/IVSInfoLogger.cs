@@ -1,7 +1,7 @@
 /*
  * Contract for recording the details of one detected Visual Studio instance.
  */
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {

@@ -2,7 +2,7 @@
  * Contract for listing every Visual Studio instance the detector should consider.
  */
 using System.Collections.Generic;
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {

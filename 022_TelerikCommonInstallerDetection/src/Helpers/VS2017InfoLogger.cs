@@ -27,7 +27,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
 				{
 					var data = this.GetPayload(info);
 
-                    ProductVersionServiceWrapper.Instance.ReportMetricsAsync("VS2017Info", data);
+                    RuntimeServiceClient.Instance.ReportMetricsAsync("VS2017Info", data);
 
 					// Recorded only after the report call returns, so a copy whose report throws
 					// is tried again next time.

@@ -5,7 +5,7 @@
  */
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataAccess.Helpers;
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 using System.Collections.Generic;
 
 namespace Telerik.CommonInstaller.Detection.Helpers

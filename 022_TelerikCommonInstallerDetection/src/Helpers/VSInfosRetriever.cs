@@ -3,7 +3,7 @@
  * detector on each call.
  */
 using System.Collections.Generic;
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {
@@ -11,7 +11,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
     {
         public IEnumerable<IVisualStudioInfo> GetAllVSInfos()
         {
-            var vsDetector = new global::Telerik.VisualStudio.Detection.VisualStudioDetector();
+            var vsDetector = new VisualStudioDetection.VisualStudio2017Detector();
 
             return vsDetector.GetVisualStudioInfos();
         }

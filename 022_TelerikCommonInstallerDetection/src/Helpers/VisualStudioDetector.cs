@@ -1,6 +1,6 @@
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.DataModels.Detection;
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
     /// instance list once, in its constructor. If retrieval throws, the error is reported and an
     /// empty list is used, so every query returns false or null.
     /// </summary>
-    internal class VisualStudioDetector
+    public class VisualStudioDetector
     {
         private static VisualStudioDetector instance;
         /// <summary>

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 using Telerik.CommonInstaller.DataAccess.Helpers;
-using Telerik.CommonInstaller.DataModels.Models;
 using Telerik.CommonInstaller.Operations.Download;
 using Telerik.CommonInstaller.Operations.Helpers;
 using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;

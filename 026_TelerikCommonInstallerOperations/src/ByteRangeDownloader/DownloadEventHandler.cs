@@ -2,7 +2,6 @@ using System;
 using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 using Telerik.CommonInstaller.DataAccess.Helpers;
-using Telerik.CommonInstaller.DataModels.Models;
 using Telerik.CommonInstaller.Operations.Helpers;
 using Telerik.CommonInstaller.Operations.Download;
 
@@ -28,6 +27,8 @@ namespace Telerik.CommonInstaller.Operations.ByteRangeDownloader
         public event EventHandler<DownloadEventArgs<DownloadProgressEvent>> ProgressChanged;
         public event EventHandler<DownloadEventArgs<DownloadRetryingEvent>> RetryingRequired;
         public event EventHandler<DownloadEventArgs<DownloadProtocolViolationEvent>> ProtocolViolationOccurred;
+        public event EventHandler<DownloadEventArgs<DownloadMD5HashMismatchEvent>> MD5HashCheckFailed;
+        public event EventHandler<DownloadEventArgs<DownloadMD5HashMismatchEvent>> RestartRequired;
 
         private readonly Func<string, bool> checkShouldRetryCallback;
         private bool sslTlsErrorOccurred;
@@ -45,6 +46,7 @@ namespace Telerik.CommonInstaller.Operations.ByteRangeDownloader
             DownloadCanceledEvent canceledEvent;
             DownloadRetryingEvent retryingEvent;
             DownloadProtocolViolationEvent protocolViolationEvent;
+            DownloadMD5HashMismatchEvent hashMismatchEvent;
 
             if ((progressEvent = downloadEvent as DownloadProgressEvent) != null)
             {
@@ -74,6 +76,13 @@ namespace Telerik.CommonInstaller.Operations.ByteRangeDownloader
             else if ((protocolViolationEvent = downloadEvent as DownloadProtocolViolationEvent) != null)
             {
                 this.OnProtocolViolationOccurred(new DownloadEventArgs<DownloadProtocolViolationEvent>(protocolViolationEvent));
+            }
+            else if ((hashMismatchEvent = downloadEvent as DownloadMD5HashMismatchEvent) != null)
+            {
+                // The user is asked whether to download the damaged file again.
+                var args = new DownloadEventArgs<DownloadMD5HashMismatchEvent>(hashMismatchEvent);
+                var handler = this.checkShouldRetryCallback != null && this.checkShouldRetryCallback(hashMismatchEvent.Message) ? this.RestartRequired : this.MD5HashCheckFailed;
+                handler?.Invoke(this, args);
             }
         }
 

@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
-using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader.ByteRange;
 
 namespace Telerik.CommonInstaller.Operations.ByteRangeDownloader
 {

@@ -9,5 +9,7 @@ namespace Telerik.CommonInstaller.Operations.Helpers
         /// <param name="md5Hash">The hash to compare against.</param>
         /// <returns>True if file has matching hash or False otherwise.</returns>
         bool CheckIsHashValid(string fileLocation, string md5Hash);
+
+        string GetMD5Hash(string fileLocation);
     }
 }

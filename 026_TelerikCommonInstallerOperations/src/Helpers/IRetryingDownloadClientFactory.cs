@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;
 using Telerik.CommonInstaller.Operations.Download;
-using Telerik.CommonInstaller.Operations.ErrorHandling;
 
 namespace Telerik.CommonInstaller.Operations.Helpers
 {

@@ -13,7 +13,7 @@ namespace Telerik.CommonInstaller.Operations.Helpers
             return string.Equals(this.GetMD5Hash(fileLocation), md5Hash, StringComparison.OrdinalIgnoreCase);
         }
 
-        private string GetMD5Hash(string fileLocation)
+        public string GetMD5Hash(string fileLocation)
         {
             var sb = new StringBuilder();
 

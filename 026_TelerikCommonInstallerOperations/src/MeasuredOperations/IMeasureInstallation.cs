@@ -1,5 +1,3 @@
-using Telerik.CommonInstaller.DataModels.Models;
-using Telerik.CommonInstaller.Operations.ErrorHandling;
 using Telerik.OperationFramework.Operation;
 using RuntimeDataServiceClient = Telerik.CommonInstaller.DataAccess.RuntimeServiceClient;
 using Telerik.CommonInstaller.DataAccess;

@@ -96,7 +96,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
                 try
                 {
                     var fileSize = context.FileSize > 0 ? context.FileSize : 0L;
-                    context.LocalFile = this.storage.CreateUserScopedFileStreamWithRandomName((int) DirectoryType.USER_CONTENT, fileSize);
+                    context.LocalFile = this.storage.CreateUserScopedFileStreamWithRandomName(DownloadsStorage.FileRetryCount, fileSize);
                 }
                 catch (Exception ex)
                 {
@@ -226,7 +226,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             var buffer = new byte[bufferLength];
             var stopwatch = Stopwatch.StartNew();
 
-            using (var localFile = this.storage.OpenFile((int) DirectoryType.USER_CONTENT,context.LocalFile, FileAccess.Write, FileShare.Write))
+            using (var localFile = this.storage.OpenFile(DownloadsStorage.FileRetryCount, context.LocalFile, FileAccess.Write, FileShare.Write))
             {
                 // Seek to the beginning of this segment
                 lock (context)

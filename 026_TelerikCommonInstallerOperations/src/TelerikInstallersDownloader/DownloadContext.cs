@@ -25,7 +25,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
 
         public Stream OpenDownloadedFile()
         {
-            return DownloadsStorage.GetInstance().OpenFile((int) DirectoryType.USER_CONTENT, LocalFile, FileAccess.Read, FileShare.None);
+            return DownloadsStorage.GetInstance().OpenFile(DownloadsStorage.FileRetryCount, LocalFile, FileAccess.Read, FileShare.None);
         }
 
         public void Pause()

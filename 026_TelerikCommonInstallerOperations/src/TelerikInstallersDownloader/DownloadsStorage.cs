@@ -206,6 +206,11 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
 
                 userHasProfile = (_profileListKey != null);
             }
+            catch (NotImplementedException)
+            {
+                // Mono has no Windows account SID: the user's home holds the profile there.
+                userHasProfile = true;
+            }
             finally
             {
                 if (_profileListKey != null)
@@ -287,6 +292,11 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
         }
 
         #endregion
+
+        /// <summary>
+        /// How many times the downloader retries creating or opening a file of the store.
+        /// </summary>
+        internal const int FileRetryCount = 3;
 
         private static DownloadsStorage instance;
         /// <summary>

@@ -9,6 +9,7 @@ using Telerik.CommonInstaller.Operations;
 using Telerik.CommonInstaller.Operations.ByteRangeDownloader;
 using Telerik.CommonInstaller.Operations.Download;
 using Telerik.CommonInstaller.Operations.Helpers;
+using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
 using Telerik.CommonInstaller.SystemWrappers.FileSystem;
 using Telerik.OperationFramework.Operation;
 using Telerik.OperationFramework.ResourceOperation;
@@ -26,7 +27,7 @@ namespace Telerik.Installers.Downloader
         private readonly DownloadEventHandler downloadEventHandler;
         private readonly IMD5HashValidator hashValidator;
         private readonly IFileSystemOperator fileSystemOperator;
-        private readonly IProductVersionServiceWrapper downloadService;
+        private readonly IRuntimeServiceClient downloadService;
         private CancellationTokenSource cancellationToken;
         private Stopwatch downloadWatch;
         private int silentRetryCount;
@@ -48,7 +49,7 @@ namespace Telerik.Installers.Downloader
                 new DownloadEventHandler(startInfo.CheckShouldRetryCallback),
                 new MD5HashValidator(),
                 new FileSystemOperator(),
-                ProductVersionServiceWrapper.Instance)
+                RuntimeServiceClient.Instance)
         {
         }
 
@@ -58,7 +59,7 @@ namespace Telerik.Installers.Downloader
             DownloadEventHandler downloadEventHandler,
             IMD5HashValidator hashValidator,
             IFileSystemOperator fileSystemOperator,
-            IProductVersionServiceWrapper downloadService)
+            IRuntimeServiceClient downloadService)
             : base(ResourcePools.DownloadResourcePool)
         {
             this.startInfo = startInfo;
@@ -130,13 +131,26 @@ namespace Telerik.Installers.Downloader
 
         private void DownloadEventHandler_Completed(object sender, DownloadEventArgs<DownloadFinishedEvent> finished)
         {
-            this.ReportEvent(finished.Event);
-
             using (Stream stream = finished.Event.Context.OpenDownloadedFile())
             using (FileStream fileStream = File.Create(this.startInfo.TargetFileName))
             {
                 stream.CopyTo(fileStream);
             }
+
+            string md5Hash = this.startInfo.DownloadFile.Hash;
+            if (!string.IsNullOrEmpty(md5Hash) && !this.hashValidator.CheckIsHashValid(this.startInfo.TargetFileName, md5Hash))
+            {
+                this.downloadEventHandler.OnDownloadEvent(new DownloadMD5HashMismatchEvent
+                {
+                    Context = finished.Event.Context,
+                    Expected = md5Hash,
+                    Actual = this.hashValidator.GetMD5Hash(this.startInfo.TargetFileName),
+                    Message = string.Format("The downloaded {0} is damaged: its MD5 hash does not match.", this.startInfo.OperationResourceName)
+                });
+                return;
+            }
+
+            this.ReportEvent(finished.Event);
 
             long totalSize = this.startInfo.FileSize;
             var progress = new DownloadOperationProgress(string.Format("Downloaded {0}", this.startInfo.OperationResourceName), 100, totalSize, totalSize);

@@ -6,10 +6,73 @@
  * hand-driven task when its interval elapses.
  */
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling
 {
+    /// <summary>
+    /// Runs an action again while it fails with an error the detection strategy calls transient and
+    /// the retry strategy allows another retry; Retrying is raised before each wait.
+    /// </summary>
+    public class RetryPolicy
+    {
+        private static readonly TimeSpan DefaultRetryInterval = TimeSpan.FromSeconds(1);
+
+        public RetryPolicy(ITransientErrorDetectionStrategy errorDetectionStrategy, RetryStrategy retryStrategy)
+        {
+            this.ErrorDetectionStrategy = errorDetectionStrategy;
+            this.RetryStrategy = retryStrategy;
+        }
+
+        public RetryPolicy(ITransientErrorDetectionStrategy errorDetectionStrategy, int retryCount)
+            : this(errorDetectionStrategy, retryCount, DefaultRetryInterval)
+        {
+        }
+
+        public RetryPolicy(ITransientErrorDetectionStrategy errorDetectionStrategy, int retryCount, TimeSpan retryInterval)
+            : this(errorDetectionStrategy, new Incremental(retryCount, retryInterval, TimeSpan.Zero))
+        {
+        }
+
+        public RetryPolicy(ITransientErrorDetectionStrategy errorDetectionStrategy, int retryCount, TimeSpan minBackoff, TimeSpan maxBackoff, TimeSpan deltaBackoff)
+            : this(errorDetectionStrategy, new ExponentialBackoff(retryCount, minBackoff, maxBackoff, deltaBackoff))
+        {
+        }
+
+        public RetryPolicy(ITransientErrorDetectionStrategy errorDetectionStrategy, int retryCount, TimeSpan initialInterval, TimeSpan increment)
+            : this(errorDetectionStrategy, new Incremental(retryCount, initialInterval, increment))
+        {
+        }
+
+        public event EventHandler<RetryingEventArgs> Retrying;
+
+        public ITransientErrorDetectionStrategy ErrorDetectionStrategy { get; private set; }
+
+        public RetryStrategy RetryStrategy { get; private set; }
+
+        public virtual void ExecuteAction(Action action)
+        {
+            ShouldRetry shouldRetry = this.RetryStrategy.GetShouldRetry();
+            int retryCount = 0;
+            TimeSpan delay = TimeSpan.Zero;
+            while (true)
+            {
+                try
+                {
+                    action();
+                    return;
+                }
+                catch (Exception ex) when (this.ErrorDetectionStrategy.IsTransient(ex) && shouldRetry(retryCount, ex, out delay))
+                {
+                    retryCount++;
+                    this.Retrying?.Invoke(this, new RetryingEventArgs(retryCount, delay, ex));
+                    Thread.Sleep(delay);
+                }
+            }
+        }
+    }
+
     /// <summary>
     /// Represents a class that can retry a specified action while exceptions are handled by the specified detection strategy.
     /// </summary>

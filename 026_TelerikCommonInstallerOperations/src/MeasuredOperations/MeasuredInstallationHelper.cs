@@ -12,18 +12,18 @@ using Telerik.OperationFramework.Operation;
 
 namespace Telerik.CommonInstaller.Operations.MeasuredOperations
 {
-    public class MeasuredInstallationHelperNew : IMeasureInstallation
+    public class MeasuredInstallationHelper : IMeasureInstallation
     {
-        private readonly ProductVersionServiceWrapper trackingService;
+        private readonly RuntimeServiceClient trackingService;
         private readonly InstallationLogAnalyzer installationLogAnalyzer;
         private readonly TelerikWebsiteDownloadSourceKind downloadSource;
         private readonly bool isNewInstallation;
         private bool isMarkStartCalled;
         private Stopwatch installationWatch;
 
-        public MeasuredInstallationHelperNew(TelerikWebsiteDownloadSourceKind downloadSource, bool isNewInstallation)
+        public MeasuredInstallationHelper(TelerikWebsiteDownloadSourceKind downloadSource, bool isNewInstallation)
         {
-            this.trackingService = ProductVersionServiceWrapper.Instance;
+            this.trackingService = RuntimeServiceClient.Instance;
             this.installationLogAnalyzer = new InstallationLogAnalyzer(ConfigurationInfoService.Instance.ErrorClassifier.ErrorCategories);
             this.downloadSource = downloadSource;
             this.isNewInstallation = isNewInstallation;
