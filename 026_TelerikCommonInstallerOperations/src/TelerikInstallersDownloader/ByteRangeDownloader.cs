@@ -216,7 +216,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
 
         void ProcessStream(HttpWebResponse response, Stream responseStream, DownloadContext context, Segment segment, bool ignoreCancellation = false)
         {
-            var bufferLength = context.FileSize > 0 ? (int) (context.FileSize/200) : 81920; //81920 is Stream.CopyTo's default buffer size
+            var bufferLength = context.FileSize >= 200 ? (int) (context.FileSize/200) : 81920; //81920 is Stream.CopyTo's default buffer size
             if (context.DownloadChunkSize <= bufferLength)
             {
                 double halfDownloadSizeRoundedUpwards = Math.Ceiling(context.DownloadChunkSize/2.0);

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;
+using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
+using Telerik.CommonInstaller.Tests.Services;
+using WebServicesStandIn;
+using Xunit;
+
+namespace Telerik.CommonInstaller.Tests.P026
+{
+    [Collection(ServicesStandIn.Collection)]
+    public class ByteRangeDownloaderTests
+    {
+        private static Uri OnFreePort(string address)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return new UriBuilder(address) { Port = port }.Uri;
+        }
+
+        private static RetryPolicy ThreeRetries()
+        {
+            return new RetryPolicy<DownloadTransientErrorDetectionStrategy>(3, TimeSpan.FromMilliseconds(100));
+        }
+
+        [Fact]
+        public void SegmentedDownloadIsRetriedUntilTheServerAnswersAndGivenUpAfterTheRetryCount()
+        {
+            var content = new byte[250000];
+            new Random(26).NextBytes(content);
+            Uri address = OnFreePort(DownloadAndInstallOperationsTests.Serve("Retried.msi", content));
+            var events = new BlockingCollection<DownloadEvent>();
+            StandInServer server = null;
+            Action<DownloadEvent> report = e =>
+            {
+                events.Add(e);
+                if (e is DownloadRetryingEvent && server == null)
+                {
+                    server = new StandInServer(address.Port, ServicesStandIn.DataFolder);
+                    server.Start();
+                }
+            };
+
+            new ByteRangeDownloader().Start(address, 100000, report, out DownloadContext context, null, ThreeRetries()).Wait(TimeSpan.FromSeconds(30));
+            server.Dispose();
+
+            Assert.IsType<DownloadFinishedEvent>(events.Last());
+            Assert.Equal(3, events.OfType<DownloadSegmentFinishedEvent>().Count());
+            using (Stream downloaded = context.OpenDownloadedFile())
+            using (var copy = new MemoryStream())
+            {
+                downloaded.CopyTo(copy);
+                Assert.Equal(content, copy.ToArray());
+            }
+
+            var failing = new List<DownloadEvent>();
+            new ByteRangeDownloader().Start(OnFreePort(address.ToString()), 100000, failing.Add, out context, null, ThreeRetries());
+
+            Assert.Equal(new[] { 1, 2, 3 }, failing.OfType<DownloadRetryingEvent>().Select(e => e.RetryingArguments.CurrentRetryCount));
+            Assert.IsType<DownloadFailedEvent>(failing.Last());
+        }
+    }
+}
