@@ -6,14 +6,22 @@ using Telerik.CommonInstaller.Detection;
 using Telerik.CommonInstaller.MsiWrappers.WindowsInstaller;
 using Telerik.CommonInstaller.SystemWrappers.Registry;
 using Telerik.CommonInstaller.Tests.P025;
+using Telerik.CommonInstaller.Tests.Services;
 using Xunit;
 using RegistryPlatform = Telerik.CommonInstaller.DataModels.Detection.RegistryPlatform;
 
 namespace Telerik.CommonInstaller.Tests.P022
 {
+    // The detector reports a failed Visual Studio look-up (no setup configuration here) to the service client.
+    [Collection(ServicesStandIn.Collection)]
     public class InstallationStateDetectorTests
     {
         private const string RegistryKey = @"SOFTWARE\Telerik\InstallationStateDetectorTests";
+
+        public InstallationStateDetectorTests()
+        {
+            GC.KeepAlive(ServicesStandIn.RuntimeServiceClient);
+        }
 
         private static RegistryDetectionInfo Registry(string valueName, string minimalData)
         {

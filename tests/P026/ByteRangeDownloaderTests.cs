@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;
 using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
 using Telerik.CommonInstaller.Tests.Services;
@@ -31,7 +32,7 @@ namespace Telerik.CommonInstaller.Tests.P026
         }
 
         [Fact]
-        public void SegmentedDownloadIsRetriedUntilTheServerAnswersAndGivenUpAfterTheRetryCount()
+        public async Task SegmentedDownloadIsRetriedUntilTheServerAnswersAndGivenUpAfterTheRetryCount()
         {
             var content = new byte[250000];
             new Random(26).NextBytes(content);
@@ -48,7 +49,8 @@ namespace Telerik.CommonInstaller.Tests.P026
                 }
             };
 
-            new ByteRangeDownloader().Start(address, 100000, report, out DownloadContext context, null, ThreeRetries()).Wait(TimeSpan.FromSeconds(30));
+            Task<DownloadContext> download = new ByteRangeDownloader().Start(address, 100000, report, out DownloadContext context, null, ThreeRetries());
+            await Task.WhenAny(download, Task.Delay(TimeSpan.FromSeconds(30)));
             server.Dispose();
 
             Assert.IsType<DownloadFinishedEvent>(events.Last());

@@ -29,6 +29,12 @@ namespace Telerik.CommonInstaller.Tests.P026
 
         private readonly string downloadFolder = Path.Combine(Path.GetTempPath(), "downloads-" + Guid.NewGuid().ToString("N"));
 
+        public DownloadAndInstallOperationsTests()
+        {
+            // As the programs do when they start: the operations report to the service client.
+            GC.KeepAlive(ServicesStandIn.RuntimeServiceClient);
+        }
+
         internal static string Serve(string name, byte[] content)
         {
             string relativePath = "files/" + Guid.NewGuid().ToString("N") + "/" + name;

@@ -110,7 +110,9 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             }
 
             var myTaskScheduler = new LimitedConcurrencyLevelTaskScheduler(maxDegreeOfParallelism: 2);
-            var factory = new TaskFactory(myTaskScheduler);
+            // The segments don't show their scheduler to what they await: Mono's web responses read by
+            // awaiting, and their continuations can't wait behind the segments that wait for them.
+            var factory = new TaskFactory(CancellationToken.None, TaskCreationOptions.HideScheduler, TaskContinuationOptions.HideScheduler, myTaskScheduler);
             var segmentTasks = context.Segments.Where(segment => segment.Status != SegmentStatus.Completed).Select(segment => factory.StartNew(state => this.ProcessSegment(context, (Segment)state, retryPolicy), segment, context.CancellationToken.Token)).ToArray();
             factory.ContinueWhenAll(segmentTasks, result =>
             {
