@@ -14,7 +14,6 @@ using Telerik.CommonInstaller.DataModels;
 using Telerik.CommonInstaller.DataModels.Interfaces;
 using Telerik.CommonInstaller.DataModels.PostInstallerActions;
 using Telerik.CommonInstaller.Detection;
-using Telerik.CommonInstaller.Installation.PreInstallationUninstallation;
 using Telerik.CommonInstaller.Operations;
 using Telerik.CommonInstaller.Operations.Download;
 using Telerik.CommonInstaller.Operations.Helpers;
@@ -24,6 +23,7 @@ using Telerik.CommonInstaller.Operations.MeasuredOperations;
 using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
 using Telerik.OperationFramework.Operation;
+using TrackableOperationType = Telerik.CommonInstaller.Application.Helpers.OperationMetadata.TrackableOperationType;
 
 namespace Telerik.CommonInstaller.Application
 {

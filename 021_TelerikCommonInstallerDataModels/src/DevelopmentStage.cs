@@ -2,7 +2,7 @@ namespace Telerik.CommonInstaller.DataModels
 {
     public enum DevelopmentStage
     {
-        Stable = 0,
+        GeneralAvailability = 0,
         Beta = 1,
         Nightly = 2
     }

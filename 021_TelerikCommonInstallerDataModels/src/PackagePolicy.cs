@@ -3,6 +3,6 @@ namespace Telerik.CommonInstaller.DataModels
     public enum PackagePolicy
     {
         InstallAll = 0,
-        InstallAny = 1
+        AtLeastOneInstallerMustBeInstallable = 1
     }
 }

@@ -2,8 +2,10 @@ namespace Telerik.CommonInstaller.DataModels
 {
     public enum ProductType
     {
-        Primary = 0,
-        Recommended = 1,
-        Other = 2
+        Required = 0,
+        Suggested = 1,
+        Other = 2,
+        Standalone = 3,
+        Parent = 4
     }
 }

@@ -155,7 +155,7 @@ namespace Telerik.CommonInstaller.Application.Actions
 			if (action.ActionState == ActionState.Cancelled)
 				return new ActionSummary(action.Product, FinishState.Cancelled, action.ErrorInfo, actionType);
 
-			return new ActionSummary(action.Product, FinishState.Success, action.ErrorInfo, actionType);
+			return new ActionSummary(action.Product, FinishState.Successful, action.ErrorInfo, actionType);
 		}
 
 		/// <summary>

@@ -264,7 +264,7 @@ namespace Telerik.CommonInstaller.Application.Actions
 		/// <returns></returns>
 		protected ActionState GetActionState()
 		{
-			if (!Initialized || sequenceCookie.OperationCookies.All(oc => oc.OperationState == Telerik.OperationFramework.Interfaces.OperationState.Initialized))
+			if (!Initialized || sequenceCookie.OperationCookies.All(oc => oc.OperationState == Telerik.OperationFramework.Interfaces.OperationState.Pending))
 			{
 				return ActionState.NotStarted;
 			}

@@ -69,7 +69,7 @@ namespace Telerik.CommonInstaller.Application.Actions
 				return FinishState.Cancelled;
 			}
 
-			return FinishState.Success;
+			return FinishState.Successful;
 		}
 
 		#endregion

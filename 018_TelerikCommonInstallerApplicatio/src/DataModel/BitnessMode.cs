@@ -2,7 +2,7 @@ namespace Telerik.CommonInstaller.Application.DataModel
 {
     public enum BitnessMode
     {
-        Bitness32,
-        Bitness64
+        X86,
+        X64
     }
 }

@@ -5,13 +5,13 @@ namespace Telerik.CommonInstaller.Application.DataModel
     [Flags]
     public enum ExpirationStatus
     {
-        NotExpired = 1, // 0001
-        AboutToExpire = 2, // 0010
-        RecentlyExpired = 4, // 0100
-        LongExpired = 8, // 1000
-        Renewal = AboutToExpire | RecentlyExpired | LongExpired, // 1110
-        HighPriorityRenewal = AboutToExpire | RecentlyExpired, // 0110
-        Expired = RecentlyExpired | LongExpired, // 1100
-        All = Renewal | Expired | NotExpired // 1111
+        Active = 1, // 0001
+        Expiring = 2, // 0010
+        High = 4, // 0100
+        Renewal = 8, // 1000
+        SuggestedForRenewal = Expiring | High | Renewal, // 1110
+        HighPriorityRenewal = Expiring | High, // 0110
+        Expired = High | Renewal, // 1100
+        All = SuggestedForRenewal | Expired | Active // 1111
     }
 }

@@ -26,7 +26,7 @@ namespace Telerik.CommonInstaller.Application.DataModel
 
 		public virtual IEnumerable<string> GetInstallationBlockingIssues()
 		{
-			if (this.packagePolicy == PackagePolicy.AllInstallersMustBeInstallable)
+			if (this.packagePolicy == PackagePolicy.InstallAll)
 			{
 				return this.installInfo.InstallPackages.SelectMany(p => this.packageBlockingIssuesChecker.GetPackageBlockingIssues(p)).Distinct();
 			}

@@ -2,11 +2,15 @@ namespace Telerik.CommonInstaller.Application.DataModel
 {
     public enum ProductFamily
     {
-        DevTools,
+        Devtools,
 
         /// <summary>
         /// Application Lifecycle Management
         /// </summary>
-        ALM
+        ALM,
+
+        UI,
+
+        Reporting
     }
 }

@@ -550,8 +550,8 @@ namespace Telerik.CommonInstaller.Application.DataModel
         {
             return InstallInfo.InstallPackages.Select(x => x.Installer)
                         .OfType<IMsiInstallerInfo>()
-                        .Any(x => x.UpgradeStrategy == UpgradeStrategy.InstallParallel
-                        || x.UpgradeStrategy == UpgradeStrategy.Both);
+                        .Any(x => x.UpgradeStrategy == UpgradeStrategy.ParallelMajorVersions
+                        || x.UpgradeStrategy == UpgradeStrategy.SemanticParallelMajorVersions);
         }
         private bool GetShouldOfferRepair()
         {

@@ -4,7 +4,7 @@ using Telerik.CommonInstaller.Application.Helpers;
 
 namespace Telerik.CommonInstaller.Application.ErrorReports
 {
-    public class ExceptionErrorReport : IErrorReport
+    public class ExceptionErrorReport : Application.IApplicationCrashErrorInfo
     {
         private string shortDescription;
 
@@ -60,7 +60,7 @@ namespace Telerik.CommonInstaller.Application.ErrorReports
         public string GetFormattedReport()
         {
             return string.Format(
-                ErrorReport.ErrorReportFormatString,
+                ProductInstallation.ProductInstallationErrorInfo.ReportErrorFormatString,
                 Environment.NewLine,
                 ApplicationVersionHelper.ApplicationVersion,
                 this.ShortDescription,

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Telerik.CommonInstaller.Application.ErrorReports
 {
-    public class LogErrorReport : IErrorReport
+    public class LogErrorReport : Application.IApplicationCrashErrorInfo
     {
         private const string NoLogMessage = "None";
         private const string LogFileMissingMessage = "Log file missing";
@@ -27,7 +27,7 @@ namespace Telerik.CommonInstaller.Application.ErrorReports
         public string GetFormattedReport()
         {
             return string.Format(
-                ErrorReport.ErrorReportFormatString,
+                ProductInstallation.ProductInstallationErrorInfo.ReportErrorFormatString,
                 Environment.NewLine,
                 Helpers.ApplicationVersionHelper.ApplicationVersion,
                 this.ShortDescription,

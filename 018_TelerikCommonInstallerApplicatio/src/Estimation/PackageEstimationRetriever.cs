@@ -53,7 +53,7 @@ namespace Telerik.CommonInstaller.Application.Estimation
                     "PREREQUISITES", 
                     prerequisiteWithPackages.Value.Select(p => p.Installer.Name).ToArray(), 
                     this.diskSpaceEstimationHelper.GetDownloadSpaceEstimate(prerequisiteWithPackages.Key), 
-                    this.diskSpaceEstimationHelper.GetInstallSpaceEstimate(prerequisiteWithPackages.Key, enableExtraSpace: true),
+                    this.diskSpaceEstimationHelper.GetInstallSpaceEstimate(prerequisiteWithPackages.Key, includeWinDirEstimate: true),
                     PackageType.Prerequisite));
             }
 
@@ -67,7 +67,7 @@ namespace Telerik.CommonInstaller.Application.Estimation
                         info.Product.Group,
                         new string[0],
                         this.diskSpaceEstimationHelper.GetDownloadSpaceEstimate(package),
-                        this.diskSpaceEstimationHelper.GetInstallSpaceEstimate(package, enableExtraSpace: true),
+                        this.diskSpaceEstimationHelper.GetInstallSpaceEstimate(package, includeWinDirEstimate: true),
                         PackageType.Product));
                 }
             }

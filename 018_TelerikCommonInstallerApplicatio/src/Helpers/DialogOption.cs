@@ -12,6 +12,8 @@ namespace Telerik.CommonInstaller.Application.Helpers
         Ignore,
         None,
         Minimize,
-        Proceed
+        Proceed,
+        Update,
+        About
     }
 }

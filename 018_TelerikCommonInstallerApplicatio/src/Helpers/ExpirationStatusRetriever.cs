@@ -25,18 +25,18 @@ namespace Telerik.CommonInstaller.Application.Helpers
             {
                 if (expirationDate + TimeSpan.FromDays(thresholdInDays) >= now)
                 {
-                    return ExpirationStatus.RecentlyExpired;
+                    return ExpirationStatus.High;
                 }
 
-                return ExpirationStatus.LongExpired;
+                return ExpirationStatus.Renewal;
             }
 
             if (expirationDate - TimeSpan.FromDays(thresholdInDays) <= now)
             {
-                return ExpirationStatus.AboutToExpire;
+                return ExpirationStatus.Expiring;
             }
 
-            return ExpirationStatus.NotExpired;
+            return ExpirationStatus.Active;
         }
     }
 }

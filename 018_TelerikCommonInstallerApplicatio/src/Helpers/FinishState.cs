@@ -2,7 +2,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
 {
     public enum FinishState
     {
-        Success,
+        Successful,
         Failed,
         Cancelled
     }

@@ -16,11 +16,11 @@ namespace Telerik.CommonInstaller.Application.Helpers
                     dialogOptions.Add(DialogOption.Ignore);
                     break;
 
-                case Telerik.CommonInstaller.Installation.Helpers.InstallerMessageButtons.Ok:
+                case Telerik.CommonInstaller.Installation.Helpers.InstallerMessageButtons.OK:
                     dialogOptions.Add(DialogOption.OK);
                     break;
 
-                case Telerik.CommonInstaller.Installation.Helpers.InstallerMessageButtons.OkCancel:
+                case Telerik.CommonInstaller.Installation.Helpers.InstallerMessageButtons.OKCancel:
                     dialogOptions.Add(DialogOption.OK);
                     dialogOptions.Add(DialogOption.Cancel);
                     break;

@@ -2,9 +2,11 @@ namespace Telerik.CommonInstaller.Application.Helpers;
 
 public enum RequestedDialogType
 {
-    Default,
+    InstallerDialog,
     InstallationInProgress,
     RestartRequired,
-    DownloadRetryRequest,
-    Cancel
+    FailedConnectivityDialog,
+    Cancel,
+    Error,
+    CancelDialog
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.SystemWrappers.FileSystem;
 using Telerik.NuGet.Configuration;
@@ -71,7 +72,7 @@ namespace Telerik.CommonInstaller.Application.NuGet
             var telerikSource = this.packageSourceRepository.FindFirstOrDefault(TelerikNuGetFeedUrl);
             if (telerikSource != null)
             {
-                this.packageSourceRepository.AddPackageSourceCredentials(TelerikNuGetFeedUrl, username, secret);
+                this.packageSourceRepository.AddPackageSourceCredentials(TelerikNuGetFeedUrl, username, new NetworkCredential(string.Empty, secret).SecurePassword);
             }
         }
 

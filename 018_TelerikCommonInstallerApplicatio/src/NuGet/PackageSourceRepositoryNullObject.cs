@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Security;
 using Telerik.NuGet.Configuration;
 
 namespace Telerik.CommonInstaller.Application.NuGet
@@ -9,11 +10,11 @@ namespace Telerik.CommonInstaller.Application.NuGet
         {
         }
 
-        public void AddPackageSource(string source, string name, string username, string password)
+        public void AddPackageSource(string source, string name, string username, SecureString password)
         {
         }
 
-        public void AddPackageSourceCredentials(string source, string username, string password)
+        public void AddPackageSourceCredentials(string source, string username, SecureString password)
         {
         }
 

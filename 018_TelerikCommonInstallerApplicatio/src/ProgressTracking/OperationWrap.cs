@@ -88,9 +88,9 @@ namespace Telerik.CommonInstaller.Application.ProgressTracking
 
         private bool CheckOperationFinished(IOperationStateCookie cookie)
         {
-            return cookie.OperationState == OperationState.Error ||
-                   cookie.OperationState == OperationState.Expired ||
-                   cookie.OperationState == OperationState.Succeeded;
+            return cookie.OperationState == OperationState.Failed ||
+                   cookie.OperationState == OperationState.Cancelled ||
+                   cookie.OperationState == OperationState.Completed;
         }
 
         public virtual event System.EventHandler ProgressDeterminateChanged

@@ -112,7 +112,7 @@ namespace Telerik.CommonInstaller.Application.Services
             catch (Exception ex)
             {
                 this.ReportHandledError(ex, "WebLoginError");
-                return AuthenticationResult.Failure;
+                return AuthenticationResult.Failed;
             }
 
             if (rememberCredentials)
@@ -157,7 +157,7 @@ namespace Telerik.CommonInstaller.Application.Services
                 return new OperationResult(string.Empty, true);
             }
 
-            if (status == SignupStatus.EmailAlreadyUsed)
+            if (status == SignupStatus.Conflict)
             {
                 return new OperationResult("A user with the specified email already exists", false);
             }

@@ -3,7 +3,7 @@ namespace Telerik.CommonInstaller.Application.Services;
 public enum AuthenticationResult
 {
     Success,
-    Failure
+    Failed
 }
 
 public interface IBrowserService

@@ -6,8 +6,13 @@ namespace Telerik.CommonInstaller.Application.Services;
 public enum SessionEndReasonType
 {
     Success,
-    Canceled,
-    Failed
+    UserCanceled,
+    Failure,
+    UserLoggedOut,
+    SelfUpdate,
+    AppExiting,
+    ApplicationCrash,
+    RequestedByUser
 }
 
 public interface ISessionService

@@ -26,7 +26,7 @@ namespace Telerik.CommonInstaller.Application.Services
 
         private const string PackagePolicyKey = "PackagePolicy";
 
-        private static readonly PackagePolicy DefaultPackagePolicy = PackagePolicy.Mandatory;
+        private static readonly PackagePolicy DefaultPackagePolicy = PackagePolicy.InstallAll;
 
         private static readonly string NoMetadataTag = "nometadata";
 

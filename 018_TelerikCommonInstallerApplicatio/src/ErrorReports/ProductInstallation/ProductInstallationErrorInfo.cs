@@ -4,7 +4,7 @@ namespace Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation
 {
     public class ProductInstallationErrorInfo : IErrorReport, IErrorTroubleshootingGuide
     {
-        private const string ReportErrorFormatString = "Application Version: {1}{0}"
+        internal const string ReportErrorFormatString = "Application Version: {1}{0}"
             + "Description: {2}{0}"
             + "Details:{0}"
             + "{3}{0}";

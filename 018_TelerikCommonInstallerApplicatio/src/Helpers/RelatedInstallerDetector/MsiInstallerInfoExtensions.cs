@@ -26,21 +26,21 @@ namespace Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector
             {
                 switch (originalInstaller.UpgradeStrategy)
                 {
-                    case DataModels.UpgradeStrategy.MajorUpgrade:
+                    case DataModels.UpgradeStrategy.SemanticParallelMajorVersions:
                         if (originalInstaller.Version.Major == installer.Version.Major)
                         {
                             return InstallerRelation.PreviousVersion;
                         }
 
                         return InstallerRelation.ParallelPreviousVersion;
-                    case DataModels.UpgradeStrategy.MinorUpgrade:
+                    case DataModels.UpgradeStrategy.ParallelMajorVersions:
                         if (originalInstaller.Version.Major == installer.Version.Major && originalInstaller.Version.Minor == installer.Version.Minor)
                         {
                             return InstallerRelation.PreviousVersion;
                         }
 
                         return InstallerRelation.ParallelPreviousVersion;
-                    case DataModels.UpgradeStrategy.BuildUpgrade:
+                    case DataModels.UpgradeStrategy.SingleVersionInstalled:
                         return InstallerRelation.PreviousVersion;
                 }
             }

@@ -1,10 +1,10 @@
 using System;
 using System.Security.Principal;
 using Microsoft.Win32.TaskScheduler;
-using Telerik.CommonInstaller.Application.ControlPanel.Scheduling;
+using Telerik.CommonInstaller.Application.Scheduling;
 using Microsoft.Win32;
 
-namespace Telerik.CommonInstaller.Application.ControlPanel.Notifications.Scheduling
+namespace Telerik.CommonInstaller.Application.Notifications.Scheduling
 {
     /// <summary>
     /// Manages one scheduled task per Windows user in the Task Scheduler root folder, named after

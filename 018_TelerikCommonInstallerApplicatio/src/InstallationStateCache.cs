@@ -14,9 +14,9 @@ namespace Telerik.CommonInstaller.Application
     /// <summary>
     /// Detects if a component is installed on the current machine.
     /// </summary>
-    public class InstallationStateDetector : IInstallationStateDetector
+    public class InstallationStateCache : IInstallationStateDetector
     {
-        static InstallationStateDetector()
+        static InstallationStateCache()
         {
             Cache = new Dictionary<DetectionInfoBase, InstallationState>();
             SyncObject = new object();
