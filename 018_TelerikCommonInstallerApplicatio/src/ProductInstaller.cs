@@ -23,7 +23,6 @@ using Telerik.CommonInstaller.Operations.MeasuredOperations;
 using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
 using Telerik.OperationFramework.Operation;
-using TrackableOperationType = Telerik.CommonInstaller.Application.Helpers.OperationMetadata.TrackableOperationType;
 
 namespace Telerik.CommonInstaller.Application
 {

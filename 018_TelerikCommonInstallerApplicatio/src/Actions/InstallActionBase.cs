@@ -12,7 +12,6 @@ using Telerik.CommonInstaller.Application.Helpers.OperationMetadata;
 using Telerik.OperationFramework.Interfaces;
 
 using Telerik.CommonInstaller.Application.ProgressTracking;
-using Telerik.CommonInstaller.Detection.Progress;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 
 namespace Telerik.CommonInstaller.Application.Actions

@@ -4,6 +4,7 @@ using System.Linq;
 using Telerik.CommonInstaller.Application.Actions.ProductActions;
 using Telerik.CommonInstaller.Application.DataModel.ProductVersionDetection;
 using Telerik.CommonInstaller.Application.Helpers;
+using RelatedInstallerDetector = Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector;
 
 namespace Telerik.CommonInstaller.Application.DataModel
 {

@@ -8,7 +8,6 @@ using System.Security.Authentication;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 using Telerik.CommonInstaller.Installation.Exe;
 using Telerik.CommonInstaller.Operations.Download;
-using Telerik.CommonInstaller.Operations.Exceptions;
 
 namespace Telerik.CommonInstaller.Application.Exceptions
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Telerik.CommonInstaller.Operations.Download;
 using Telerik.CommonInstaller.Installation.Exe;
 using Telerik.CommonInstaller.ProductInfoService;
-using Telerik.CommonInstaller.ProductVersionService;
 
 namespace Telerik.CommonInstaller.Application.Exceptions
 {
@@ -27,11 +26,9 @@ namespace Telerik.CommonInstaller.Application.Exceptions
         {
             exceptionShortDescription = new Dictionary<Type, string>();
             exceptionShortDescription.Add(typeof(ProductInfoServiceConnectivityException), ConnectivityErrorMessage);
-            exceptionShortDescription.Add(typeof(ProductVersionServiceConnectivityException), ConnectivityErrorMessage);
             exceptionShortDescription.Add(typeof(DownloadOperationException), ConnectivityErrorMessage);
 
             exceptionShortDescription.Add(typeof(ProductInfoServiceException), ServiceErrorMessage);
-            exceptionShortDescription.Add(typeof(ProductVersionServiceException), ServiceErrorMessage);
             exceptionShortDescription.Add(typeof(WebSiteDataInconsistentException), ServiceErrorMessage);
             exceptionShortDescription.Add(typeof(MissingProductInfoDataException), ServiceErrorMessage);
 

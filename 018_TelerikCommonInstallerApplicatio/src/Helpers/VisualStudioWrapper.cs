@@ -5,7 +5,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
     using System.Linq;
     using Telerik.CommonInstaller.Detection.Helpers;
     using Telerik.CommonInstaller.DataModels.Detection;
-    using Telerik.VisualStudio.Detection;
+    using VisualStudioDetection;
 
     public class VisualStudioWrapper
     {

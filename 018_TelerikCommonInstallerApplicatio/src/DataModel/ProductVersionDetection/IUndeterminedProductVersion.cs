@@ -1,4 +1,5 @@
 using Telerik.CommonInstaller.Application.Helpers;
+using RelatedInstallerDetector = Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector;
 
 namespace Telerik.CommonInstaller.Application.DataModel.ProductVersionDetection
 {

@@ -1,4 +1,5 @@
 using Telerik.CommonInstaller.Application.Helpers;
+using RelatedInstallerDetector = Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector;
 using Telerik.CommonInstaller.SystemWrappers;
 
 namespace Telerik.CommonInstaller.Application.DataModel.ProductVersionDetection
