@@ -28,7 +28,7 @@ namespace Telerik.CommonInstaller.Application
         {
             if (detectionInfo == null)
             {
-                return InstallationState.Missing;
+                return InstallationState.NotInstalled;
             }
 
             lock (syncObject)

@@ -7,7 +7,7 @@ namespace Telerik.CommonInstaller.Application.Exceptions
     {
         private readonly RuntimeServiceClient runtimeServiceClient;
 
-        public event EventHandler<ErrorEventArgs> WebExceptionOccurred;
+        public event EventHandler<DataAccess.ErrorEventArgs> WebExceptionOccurred;
 
         public CommunicationExceptionHandler(RuntimeServiceClient runtimeServiceClient)
         {
@@ -20,12 +20,12 @@ namespace Telerik.CommonInstaller.Application.Exceptions
             return new CommunicationExceptionHandler(RuntimeServiceClient.Instance);
         }
 
-        private void DataAccess_WebExceptionOccurred(object sender, ErrorEventArgs e)
+        private void DataAccess_WebExceptionOccurred(object sender, DataAccess.ErrorEventArgs e)
         {
             RaiseWebExceptionOccurred(e);
         }
 
-        private void RaiseWebExceptionOccurred(ErrorEventArgs args)
+        private void RaiseWebExceptionOccurred(DataAccess.ErrorEventArgs args)
         {
             if (WebExceptionOccurred != null)
             {

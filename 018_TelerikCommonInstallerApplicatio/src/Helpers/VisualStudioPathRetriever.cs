@@ -56,7 +56,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
         {
             RegistryRoot registryRoot = SystemWrappers.Registry.RegistryHelper.ConvertToRegistryRoot(detectionInfo.RegistryType);
 
-            RegistryPlatform registryPlatform = SystemWrappers.Registry.RegistryHelper.ConvertToRegistryPlatform(detectionInfo.RegistryPlatform);
+            SystemWrappers.Registry.RegistryPlatform registryPlatform = SystemWrappers.Registry.RegistryHelper.ConvertToRegistryPlatform(detectionInfo.RegistryPlatform);
 
             var visualStudioRegistryKey = registryOperator.OpenRegistryKey(registryRoot, registryPlatform, detectionInfo.RegistryKey, exceptionIfNoAccess: false);
 
