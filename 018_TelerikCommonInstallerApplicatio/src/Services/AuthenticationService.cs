@@ -86,6 +86,11 @@ namespace Telerik.CommonInstaller.Application.Services
 
         public AccessToken CurrentAccessToken { get; set; }
 
+        public bool UserCredentialsValid
+        {
+            get { return this.CurrentAccessToken != null; }
+        }
+
         public virtual AuthenticationResult Login(string user, string password, bool rememberCredentials, bool useRemembered = true)
         {
             this.sessionService.StartSession(ConfigurationManager.AppSettings["CurrentCollection"]);
