@@ -12,7 +12,6 @@ using Telerik.CommonInstaller.Application.Helpers.OperationMetadata;
 using Telerik.OperationFramework.Interfaces;
 
 using Telerik.CommonInstaller.Application.ProgressTracking;
-using Telerik.CommonInstaller.Detection.Progress;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 
 namespace Telerik.CommonInstaller.Application.Actions
@@ -264,7 +263,7 @@ namespace Telerik.CommonInstaller.Application.Actions
 		/// <returns></returns>
 		protected ActionState GetActionState()
 		{
-			if (!Initialized || sequenceCookie.OperationCookies.All(oc => oc.OperationState == Telerik.OperationFramework.Interfaces.OperationState.Initialized))
+			if (!Initialized || sequenceCookie.OperationCookies.All(oc => oc.OperationState == Telerik.OperationFramework.Interfaces.OperationState.Pending))
 			{
 				return ActionState.NotStarted;
 			}
