@@ -111,7 +111,7 @@ namespace Telerik.CommonInstaller.Application.Notifications.Scheduling
 
         private const string CurrentUserTaskNamePattern = "Telerik Control Panel Notifier {0}";
         private const string ControlPanelTaskDescription = "This task triggers the Telerik Control Panel notifications.";
-        private const string ControlPanelNotificationToolName = "TelerikControlPanelNotifier.exe";
+        private const string ControlPanelNotificationToolName = "RaldaTo.exe";
 
         private const int RandomHourMinBoundary = 11;
         private const int RandomHourMaxBoundary = 18;
