@@ -14,6 +14,7 @@ using Telerik.CommonInstaller.InstallerUIBase.Logging;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.Pages;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
+using ProductSummaryViewModel = Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels.ProductSummaryViewModel;
 
 namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 {

@@ -6,10 +6,10 @@ using Telerik.CommonInstaller.Application.DataModel.Fields;
 
 namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
 {
-    public class ProductActionsHelper
+    public static class ProductActionsHelper
     {
         public static IEnumerable<InstallLocationField> GetInstallLocationFields(
-            IEnumerable<InstallActionBase> productActions)
+            this IEnumerable<InstallActionBase> productActions)
         {
             return productActions
                 .Where(pa => pa is InstallAction || pa is UpdateAction)

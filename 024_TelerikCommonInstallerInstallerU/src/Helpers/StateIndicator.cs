@@ -5,6 +5,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
         Full,
         Partial,
         None,
-        Blocked
+        Blocked,
+        RequiredForUpdate
     }
 }

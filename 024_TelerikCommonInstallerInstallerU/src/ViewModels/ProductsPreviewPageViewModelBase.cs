@@ -228,6 +228,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
             return resultOption;
         }
 
+        protected DialogOption ShowSqlErrorDialog(string error, IList<DialogOption> options)
+        {
+            return ShowSqlErrorDialog(error, null, null, options);
+        }
+
         protected void ShowSqlErrorDialog(string error)
         {
             MainDispatcher.Invoke(() => DialogService.ShowDialog("SQL Server Validation Failed", error));

@@ -12,7 +12,6 @@ using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
-using Telerik.CommonInstaller.InstallerUIBase.UserNotification;
 
 namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.InstallerComponents;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
-using Telerik.CommonInstaller.Application.Constants;
-using Telerik.CommonInstaller.Application.Constants.Constants;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.IO;
-using Telerik.CommonInstaller.Application.Localization;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;

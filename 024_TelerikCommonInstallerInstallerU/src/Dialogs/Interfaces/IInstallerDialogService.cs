@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Telerik.CommonInstaller.Application.InstallerComponents;
 using Telerik.CommonInstaller.Application.Helpers;
 
 namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces

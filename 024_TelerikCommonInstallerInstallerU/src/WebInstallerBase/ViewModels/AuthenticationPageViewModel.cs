@@ -4,7 +4,6 @@
  */
 using System;
 using System.Windows.Threading;
-using Telerik.CommonInstaller.Application.Analytics;
 
 namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 {

@@ -8,7 +8,6 @@ using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Estimation;
 using Telerik.CommonInstaller.Application.Estimation.DiskCost;
 using Telerik.CommonInstaller.Application.Services;
-using Telerik.CommonInstaller.Application.Services.ProductPrioritization;
 using Telerik.CommonInstaller.DataAccess.Events;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;

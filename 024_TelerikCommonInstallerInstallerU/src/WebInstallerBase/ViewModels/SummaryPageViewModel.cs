@@ -64,7 +64,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         private void InitializeThankYouForInstallingTitleVisibility(InstallationSummary summary)
         {
             if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Canceled)
-                && this.SendErrorCheckBoxVisibility != Visibility.Visible)
+                && !this.IsSendErrorCheckBoxVisible)
             {
                 this.ThankYouForInstallingTitleVisibility = Visibility.Visible;
             }
@@ -90,7 +90,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         {
             if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Canceled))
             {
-                this.FailedInstallationTextVisibility = this.SendErrorCheckBoxVisibility;
+                this.FailedInstallationTextVisibility = this.IsSendErrorCheckBoxVisible ? Visibility.Visible : Visibility.Collapsed;
             }
             else
             {

@@ -59,7 +59,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.Controls.View
                 if (this.products != value)
                 {
                     this.products = value;
-                    this.RaisePropertyChanged("ProductGroups");
+                    this.RaisePropertyChanged("Products");
                 }
             }
         }
