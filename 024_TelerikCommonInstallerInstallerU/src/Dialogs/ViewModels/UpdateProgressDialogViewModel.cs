@@ -62,7 +62,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels
 
         private void OnDownloadProgressChanged(object sender, DownloadProgressEventArgs e)
         {
-            this.Progress = e.Progress;
+            this.Progress = e.DownloadProgress;
         }
 
         private void OnUpdateStarted(object sender, EventArgs e)
