@@ -16,7 +16,7 @@ using Microsoft.Win32;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.DataAccess;
-using Telerik.CommonInstaller.DataAccess.Exceptions;
+using Telerik.Exceptions;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs;
 
 namespace Telerik.CommonInstaller.InstallerUIBase
