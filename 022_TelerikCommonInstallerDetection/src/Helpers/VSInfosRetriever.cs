@@ -3,15 +3,15 @@
  * detector on each call.
  */
 using System.Collections.Generic;
-using Telerik.VisualStudio.Detection;
+using VisualStudioDetection;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {
-    internal class VSInfosRetriever : IVSInfosRetriever
+    public class VSInfosRetriever : IVSInfosRetriever
     {
         public IEnumerable<IVisualStudioInfo> GetAllVSInfos()
         {
-            var vsDetector = new global::Telerik.VisualStudio.Detection.VisualStudioDetector();
+            var vsDetector = new VisualStudioDetection.VisualStudio2017Detector();
 
             return vsDetector.GetVisualStudioInfos();
         }
