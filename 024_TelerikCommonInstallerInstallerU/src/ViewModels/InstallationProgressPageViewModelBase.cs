@@ -394,9 +394,9 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 		/// </summary>
 		protected virtual void Cancel()
 		{
-			var selectedDialogOption = this.DialogService.ShowDialog(null, null, null, RequestedDialogType.CancelConfirmation);
+			var selectedDialogOption = this.DialogService.ShowDialog(null, null, null, RequestedDialogType.CancelDialog);
 
-			if (selectedDialogOption == DialogOption.Yes)
+			if (selectedDialogOption == DialogOption.Abort)
 			{
 				this.OnCancel();
 				this.CancelInstallationsAsync();
@@ -433,7 +433,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 
 		protected bool CheckForFailedActions()
 		{
-			return this.CheckForActionsWithState(FinishState.Failure);
+			return this.CheckForActionsWithState(FinishState.Failed);
 		}
 
 		protected virtual void UpdateCurrentInstallProgress()
@@ -483,7 +483,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 
 		private bool CheckForCanceledActions()
 		{
-			return this.CheckForActionsWithState(FinishState.Cancel);
+			return this.CheckForActionsWithState(FinishState.Cancelled);
 		}
 
 		private bool CheckForActionsWithState(FinishState state)
@@ -653,7 +653,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 
 			if (this.CheckForFailedActions())
 			{
-				this.EndSession(SessionEndReasonType.Error);
+				this.EndSession(SessionEndReasonType.Failure);
 			}
 			else if (this.CheckForCanceledActions())
 			{

@@ -15,7 +15,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.DialogService
         public InstallerDialogServiceBase(Window owner) : base(owner) { }
 
         public void ShowDialog(string title, string message) =>
-            ShowDialog(title, message, new[] { DialogOption.Ok });
+            ShowDialog(title, message, new[] { DialogOption.OK });
 
         public DialogOption ShowDialog(string title, string message, IList<DialogOption> options) =>
             ShowDialog(title, message, options, RequestedDialogType.InstallerDialog);

@@ -66,7 +66,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         public void SendErrorReportsIfReportsAreAvailable()
         {
             var summaryViewModel = this.navigationController.CurrentPageViewModel as SummaryPageViewModelBase;
-            if (summaryViewModel?.OverallFinishedState != Application.Helpers.FinishState.Succeeded || !summaryViewModel.ShouldSendErrorReport)
+            if (summaryViewModel?.OverallFinishedState != Application.Helpers.FinishState.Failed || !summaryViewModel.ShouldSendErrorReport)
             {
                 return;
             }

@@ -58,12 +58,12 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 
         private IList<IErrorTroubleshootingGuide> GetTroubleshootingGuides(InstallationSummary summary)
         {
-            return summary.ActionSummaries.Where(a => a.FinishState == FinishState.Failure).Select(a => a.ErrorInfo).ToArray();
+            return summary.ActionSummaries.Where(a => a.FinishState == FinishState.Failed).Select(a => a.ErrorInfo).ToArray();
         }
 
         private void InitializeThankYouForInstallingTitleVisibility(InstallationSummary summary)
         {
-            if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Canceled)
+            if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Cancelled)
                 && !this.IsSendErrorCheckBoxVisible)
             {
                 this.ThankYouForInstallingTitleVisibility = Visibility.Visible;
@@ -76,7 +76,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 
         private void InitializeCanceledInstallationTitleVisibility(InstallationSummary summary)
         {
-            if (summary.ActionSummaries.Any(a => a.FinishState == FinishState.Canceled))
+            if (summary.ActionSummaries.Any(a => a.FinishState == FinishState.Cancelled))
             {
                 this.CanceledInstallationTitleVisibility = Visibility.Visible;
             }
@@ -88,7 +88,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 
         private void InitializeFailedInstallationTextVisibility(InstallationSummary summary)
         {
-            if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Canceled))
+            if (!summary.ActionSummaries.Any(a => a.FinishState == FinishState.Cancelled))
             {
                 this.FailedInstallationTextVisibility = this.IsSendErrorCheckBoxVisible ? Visibility.Visible : Visibility.Collapsed;
             }
