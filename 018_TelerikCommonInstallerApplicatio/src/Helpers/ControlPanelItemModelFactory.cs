@@ -9,7 +9,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
     /// <summary>
     /// Makes the control panel's item models out of a product collection: one per product, its versions newest
     /// first. The latest version is the one of the highest licence, the newest of those; the latest stable and
-    /// beta are the newest of their stage. A purchased licence is active unless a trial came out after it.
+    /// beta are the newest of their stage with that licence. A purchased licence is active unless a trial came out after it.
     /// </summary>
     public class ControlPanelItemModelFactory
     {
@@ -30,8 +30,8 @@ namespace Telerik.CommonInstaller.Application.Helpers
                 .OrderByDescending(s => s.LicenseType, new LicenseTypeComparer())
                 .ThenByDescending(s => s.LaunchDate)
                 .First();
-            var latestStableVersion = subItems.FirstOrDefault(s => s.ProductVersion.DevelopmentStage == DataModels.DevelopmentStage.GeneralAvailability);
-            var latestBetaVersion = subItems.FirstOrDefault(s => s.ProductVersion.DevelopmentStage == DataModels.DevelopmentStage.Beta);
+            var latestStableVersion = subItems.FirstOrDefault(s => s.LicenseType == latestVersion.LicenseType && s.ProductVersion.DevelopmentStage == DataModels.DevelopmentStage.GeneralAvailability);
+            var latestBetaVersion = subItems.FirstOrDefault(s => s.LicenseType == latestVersion.LicenseType && s.ProductVersion.DevelopmentStage == DataModels.DevelopmentStage.Beta);
 
             var isLicenseActive = latestVersion.LicenseType == LicenseType.Purchase
                 && !versions.Any(v => v.LicenseType == LicenseType.Trial && v.LaunchDate > latestVersion.LaunchDate);
