@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
@@ -45,6 +47,10 @@ namespace Telerik.CommonInstaller.Tests.P018
                 ServicesStandIn.Write("files/InstallersInfo.xml", "<InstallersInfo><Prerequisites/><RetryCount>1</RetryCount><AdditionalSoftwareList/><Packages/>" +
                     "<Installers/><InputFields/><PostInstallActions/><Detections/><GlobalFeatures/><InstallerTimeEstimates/></InstallersInfo>");
             }
+
+            ServicesStandIn.Write("files/ErrorClassifier.xml", "<ErrorClassifier><ErrorCategories><ErrorCategory><Name>FatalError</Name>" +
+                "<ErrorStrings><string>exit code 1603</string></ErrorStrings><ErrorOverview>The package could not be installed.</ErrorOverview>" +
+                "<Solution>Download the installer again.</Solution></ErrorCategory></ErrorCategories></ErrorClassifier>");
         }
 
         /// <summary>The control panel's products as its products page reads them: signed in, a session started, the collection read.</summary>
@@ -55,9 +61,22 @@ namespace Telerik.CommonInstaller.Tests.P018
             return new ControlPanelItemModelFactory().GetControlPanelItemModels(ProductService.Instance.GetControlPanelProductCollection());
         }
 
+        /// <summary>Waits up to ten seconds for what is sent without waiting to arrive.</summary>
+        public static bool Eventually(Func<bool> arrived)
+        {
+            for (int i = 0; i < 100 && !arrived(); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            return arrived();
+        }
+
         public sealed class Release
         {
-            public Release(string productCode, string version, string downloadType, DateTime date, string stage = "GeneralAvailability", string upgradeCode = null)
+            private readonly string json;
+
+            public Release(string productCode, string version, string downloadType, DateTime date, string stage = "GeneralAvailability", string upgradeCode = null, string inputFields = "")
             {
                 this.ProductCode = productCode;
                 this.Version = version;
@@ -66,15 +85,14 @@ namespace Telerik.CommonInstaller.Tests.P018
                 this.MsiProductCode = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
                 this.UpgradeCode = upgradeCode ?? "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
                 this.FileName = productCode + "_" + version + "_" + this.FileId.ToString("N").Substring(0, 6) + ".msi";
-                string metadata = "<Msi Name='" + productCode + "' ProductCode='" + this.MsiProductCode + "' UpgradeCode='" + this.UpgradeCode + "' VersionString='" + version +
-                    "'><Prerequisites/><InputFields/><AdditionalSoftware/><PostInstallActions/></Msi>";
+                this.Metadata = "<Msi Name='" + productCode + "' ProductCode='" + this.MsiProductCode + "' UpgradeCode='" + this.UpgradeCode + "' VersionString='" + version +
+                    "'><Prerequisites/><InputFields>" + inputFields + "</InputFields><AdditionalSoftware/><PostInstallActions/></Msi>";
                 this.Package = string.Join("\n", "ProductCode=" + this.MsiProductCode, "UpgradeCode=" + this.UpgradeCode, "ProductName=" + productCode,
                     "ProductVersion=" + version, "InstallLocation=" + System.IO.Path.Combine(System.IO.Path.GetTempPath(), productCode), "Features=Core") + "\n";
                 ServicesStandIn.Write("files/" + this.FileName, this.Package);
-                this.Md5 = BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(this.Package))).Replace("-", "");
-                this.Json = "{\"ReleaseId\":\"" + this.ReleaseId + "\",\"ProductCode\":\"" + productCode + "\",\"DownloadType\":\"" + downloadType + "\",\"DevelopmentStage\":\"" + stage +
+                this.json = "{\"ReleaseId\":\"" + this.ReleaseId + "\",\"ProductCode\":\"" + productCode + "\",\"DownloadType\":\"" + downloadType + "\",\"DevelopmentStage\":\"" + stage +
                     "\",\"ReleaseDate\":\"" + date.ToString("yyyy-MM-dd") + "T00:00:00Z\",\"Version\":{\"Title\":\"" + version + "\"},\"Files\":[{\"Id\":\"" + this.FileId +
-                    "\",\"Name\":\"" + this.FileName + "\",\"Hash\":\"" + this.Md5 + "\",\"Size\":" + this.Package.Length + ",\"UserData\":\"" + metadata + "\"}]}";
+                    "\",\"Name\":\"" + this.FileName + "\",\"Hash\":\"{0}\",\"Size\":{1},\"UserData\":\"" + this.Metadata + "\"}]}";
             }
 
             /// <summary>Listed among the collection's skipped releases.</summary>
@@ -96,11 +114,21 @@ namespace Telerik.CommonInstaller.Tests.P018
 
             public string FileName { get; }
 
-            public string Package { get; }
+            public string Package { get; private set; }
 
-            public string Md5 { get; }
+            public string Metadata { get; }
 
-            public string Json { get; }
+            public string Md5 => BitConverter.ToString(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(this.Package))).Replace("-", "");
+
+            public string Json => this.json.Replace("{0}", this.Md5).Replace("{1}", this.Package.Length.ToString());
+
+            /// <summary>Serves a file that is no package in place of the release's.</summary>
+            public Release Broken()
+            {
+                this.Package = "not a package\n";
+                ServicesStandIn.Write("files/" + this.FileName, this.Package);
+                return this;
+            }
 
             /// <summary>Installs the release's package straight into the msi.dll stand-in, as if installed earlier.</summary>
             public Release Installed()
