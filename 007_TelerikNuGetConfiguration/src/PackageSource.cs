@@ -21,7 +21,7 @@ namespace Telerik.NuGet.Configuration
         {
             this.source = new global::NuGet.Configuration.PackageSource(source, name);
 
-            Source.Credentials = PackageSourceCredential.FromUserInput(source, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
+            Source.Credentials = PackageSourceCredential.FromUserInput(name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
         }
 
         public global::NuGet.Configuration.PackageSource Source { get { return source; } }
@@ -36,7 +36,7 @@ namespace Telerik.NuGet.Configuration
 
         public void AddCredentials(string username, string password, bool storePasswordInClearText)
         {
-            Source.Credentials = PackageSourceCredential.FromUserInput(Source.Source, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
+            Source.Credentials = PackageSourceCredential.FromUserInput(Source.Name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
         }
 
         public bool Equals(PackageSource other)
