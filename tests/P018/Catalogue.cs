@@ -122,6 +122,14 @@ namespace Telerik.CommonInstaller.Tests.P018
 
             public string Json => this.json.Replace("{0}", this.Md5).Replace("{1}", this.Package.Length.ToString());
 
+            /// <summary>Pads the release's package to 7 MB (more than one downloaded segment).</summary>
+            public Release Large()
+            {
+                this.Package += "Padding=" + new string('-', 7 * 1024 * 1024) + "\n";
+                ServicesStandIn.Write("files/" + this.FileName, this.Package);
+                return this;
+            }
+
             /// <summary>Serves a file that is no package in place of the release's.</summary>
             public Release Broken()
             {
