@@ -40,7 +40,7 @@ namespace Telerik.CommonInstaller.WebInstaller
         {
             try
             {
-                return ConfigurationManager.AppSettings["SplashScreen"];
+                return ConfigurationManager.AppSettings["SplashScreen"] ?? DefaultSplashScreen;
             }
             catch
             {

@@ -114,6 +114,13 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                     this.loginOnlyAuthenticationPageViewModel = this.Container.Resolve<WebInstallerLoginOnlyAuthenticationPageViewModel>();
                 }
 
+                // The feed is set up at sign-in, where the credentials are known, if the options
+                // page offered it and the user kept it chosen.
+                var nuGetConfigCustomization = this.optionsPageViewModel?.NuGetConfigCustomizationViewModel;
+                this.loginOnlyAuthenticationPageViewModel.ShouldSetupNuGetFeed = nuGetConfigCustomization != null
+                    && nuGetConfigCustomization.ShouldShowCustomization
+                    && nuGetConfigCustomization.ShouldSetupNuGetFeed;
+
                 return this.loginOnlyAuthenticationPageViewModel as T;
             }
 
@@ -180,7 +187,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                         this.productActions,
                         installationService,
                         this.GetBannerIterationInfo(productsVersions),
-                        new NavigationEventArgs(NavigationAction.ShowProgressPage),
+                        new NavigationEventArgs(NavigationAction.InstallationCompleted),
                         true);
 
                 // Banner rotation starts before the model is handed to the page.
@@ -253,6 +260,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                 this.optionsPageViewModel = this.CreateProductsOptionsPageViewModel();
             }
 
+            // Detached when the selection page is requested again; removed first so that a return
+            // from the sign-in page does not attach it twice.
+            this.optionsPageViewModel.Navigated -= this.NavigationPageViewModel_Navigated;
+            this.optionsPageViewModel.Navigated += this.NavigationPageViewModel_Navigated;
+
             return this.Container.BuildUp(this.optionsPageViewModel);
         }
 
@@ -266,8 +278,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             // and the next button is labelled NEXT.
             return new ProductsOptionsPageViewModel(
                 this.productActions, 
-                new NavigationEventArgs(NavigationAction.NavigateToPreviousPage),
-                new NavigationEventArgs(NavigationAction.NavigateToNextPage),
+                new NavigationEventArgs(NavigationAction.GoBackOnOptionsPage),
+                new NavigationEventArgs(NavigationAction.GoForwardFromOptionsPage),
                 NextButtonText,
                 customizationText,
                 productCollection.AdditionalInfo);
@@ -303,12 +315,12 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         }
 
         /// <summary>
-        /// Consent is collected with the current access token only on a navigation to the options
-        /// page; other actions and other argument types are ignored.
+        /// Consent is collected with the current access token only when the options page starts
+        /// the installation; other actions and other argument types are ignored.
         /// </summary>
         private void NavigationPageViewModel_Navigated(object sender, NavigationEventArgsBase e)
         {
-            if (e is NavigationEventArgs && ((NavigationEventArgs)e).Action == NavigationAction.ShowOptionsPage)
+            if (e is NavigationEventArgs && ((NavigationEventArgs)e).Action == NavigationAction.StartInstallation)
             {
                 this.privacyAgreementConsentCollector.CollectConsent(AuthenticationService.Instance.CurrentAccessToken);
             }
@@ -352,7 +364,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             
             foreach (ProductVersion pm1Product in pm1Products)
             {
-                canceledInstallation.Add(new ActionSummary(pm1Product, FinishState.Canceled, null, ActionSummary.ActionType.Install));
+                canceledInstallation.Add(new ActionSummary(pm1Product, FinishState.Cancelled, null, ActionSummary.ActionType.Install));
             }
 
             return canceledInstallation;

@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Unity;
 using Telerik.CommonInstaller.Application;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Helpers;
+using Telerik.CommonInstaller.Application.NuGet;
 using Telerik.CommonInstaller.Application.UserSettings;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
 using Telerik.CommonInstaller.SystemWrappers.OperatingSystem;
+using Telerik.CommonInstaller.WebInstaller.Controls.ViewModels;
 
 namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 {
@@ -59,6 +62,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         public SrdCustomizationViewModel SrdCustomizationViewModel { get; private set; }
 
+        public NuGetConfigCustomizationViewModel NuGetConfigCustomizationViewModel { get; private set; }
+
         public string NextStepLabel { get; private set; }
 
         public string CustomizationText { get; private set; }
@@ -105,6 +110,19 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                 isReportServerConfigurationExpanded.Value,
                 reportServerConfigurationServiceAgentMode.Value,
                 reportServerConfigurationAppPoolMode.Value);
+        }
+
+        /// <summary>
+        /// Unity calls this on every build-up of the page; the feed option is made once, so the
+        /// user's choice stays when the page is shown again. The sign-in page sets the feed up.
+        /// </summary>
+        [InjectionMethod]
+        public void InitializeNuGetConfigCustomization(INuGetConfigurationOperator nuGetConfigurationOperator, INuGetConfigMigrationOperator nuGetConfigMigrationOperator)
+        {
+            if (this.NuGetConfigCustomizationViewModel == null)
+            {
+                this.NuGetConfigCustomizationViewModel = new NuGetConfigCustomizationViewModel(new List<ProductPreviewViewModel>(), false, nuGetConfigurationOperator, nuGetConfigMigrationOperator);
+            }
         }
 
         protected virtual IGlobalFeaturesRetriever CreateGlobalFeaturesRetriever()

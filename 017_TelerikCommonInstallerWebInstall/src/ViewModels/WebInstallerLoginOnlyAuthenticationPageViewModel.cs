@@ -47,6 +47,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             this.installCommandDelegate = new DelegateCommand(OnInstall);
         }
 
+        /// <summary>
+        /// The feed choice made on the options page, handed over by the page repository.
+        /// </summary>
+        public bool ShouldSetupNuGetFeed { get; set; }
+
         public ICommand LoginCommand
         {
             get
@@ -140,6 +145,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             if (this.IsAuthorized)
             {
                 this.trackingService.LogUserAuthenticationAsync("Login");
+                if (this.ShouldSetupNuGetFeed)
+                {
+                    this.SetupTelerikNuGetFeed();
+                }
+
                 // Consent is collected with the token of the current session before moving on.
                 this.privacyAgreementConsentCollector.CollectConsent(AuthenticationService.Instance.CurrentAccessToken);
                 this.OnLoginSuccessful();

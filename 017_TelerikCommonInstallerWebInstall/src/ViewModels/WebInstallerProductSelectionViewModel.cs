@@ -119,7 +119,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             else
             {
                 ShowNextButtonHintAsync();
-                RaisePropertyChanged("ShouldShowNextButtonHint");
+                RaisePropertyChanged(nameof(TooltipHintVisible));
             }
         }
 

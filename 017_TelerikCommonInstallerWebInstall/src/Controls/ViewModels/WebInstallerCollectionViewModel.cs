@@ -180,7 +180,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
             // When only one product is listed and it does not need an update, it is made
             // read-only, since there is nothing else to choose.
             if (this.Products.Count == 1 
-                && this.Products[0].StateIndicator != CommonInstaller.InstallerUIBase.Helpers.StateIndicator.RequiredForUpdate)
+                && this.Products[0].StateIndicator != StateIndicator.RequiredForUpdate)
             {
                 this.Products[0].IsReadOnly = true;
             }
