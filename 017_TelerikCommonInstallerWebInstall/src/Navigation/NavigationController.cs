@@ -1,12 +1,14 @@
 /*
  * Leads the wizard from page to page: product selection, options, sign-in, installation progress
  * and summary. Each page's view model raises a navigation action, and the action names the page
- * that comes next; the page repository hands out that page's view model.
+ * that comes next; the page repository hands out that page's view model. The sign-in step offers
+ * registration too unless the RegistrationWorkflowType setting turns registration off.
  */
 namespace Telerik.CommonInstaller.WebInstaller.Navigation
 {
     using System;
     using DataAccess;
+    using DataAccess.Config;
     using DataAccess.Helpers;
     using InstallerUIBase.Helpers;
     using InstallerUIBase.Navigation;
@@ -17,6 +19,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
 
     public class NavigationController : NavigationControllerBase
     {
+        private readonly IInstallerWorkflowDetector installerWorkflowDetector = new InstallerWorkflowDetector();
+
         /// <summary>
         /// The services MainWindow hands over are the ones the pages' view models take from the
         /// container; the navigation itself needs only the repository.
@@ -53,7 +57,15 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
                     this.GetViewModelAndNavigateToSubsequentPageAsync<ProductsOptionPage, ProductsOptionsPageViewModel>(viewModel);
                     break;
                 case NavigationAction.GoForwardFromOptionsPage:
-                    this.GetViewModelAndNavigateToSubsequentPageAsync<LoginOnlyAuthenticationPage, WebInstallerLoginOnlyAuthenticationPageViewModel>(viewModel);
+                    if (this.installerWorkflowDetector.IsRegistrationDisabled)
+                    {
+                        this.GetViewModelAndNavigateToSubsequentPageAsync<LoginOnlyAuthenticationPage, WebInstallerLoginOnlyAuthenticationPageViewModel>(viewModel);
+                    }
+                    else
+                    {
+                        this.GetViewModelAndNavigateToSubsequentPageAsync<AuthenticationPage, WebInstallerAuthenticationPageViewModel>(viewModel);
+                    }
+
                     break;
                 case NavigationAction.Install:
                 case NavigationAction.StartInstallation:
