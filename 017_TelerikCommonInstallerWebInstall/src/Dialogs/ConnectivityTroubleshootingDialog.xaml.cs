@@ -31,9 +31,9 @@ namespace Telerik.CommonInstaller.WebInstaller.Dialogs
             InitializeComponent();
 
             this.DataContext = new ConnectivityTroubleshootingDialogViewModel(title, message, url, this);
-            // Ok, not Cancel as in the other dialogs, stays the result until something assigns
+            // OK, not Cancel as in the other dialogs, stays the result until something assigns
             // another option.
-            DialogResult = DialogOption.Ok;
+            DialogResult = DialogOption.OK;
         }
 
         public override DialogOption DialogResult

@@ -38,8 +38,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             NextStepLabel = nextStepLabel;
             CustomizationText = customizationText;
 
-            // Default for both report server bitness modes: Force64Bit on a 64-bit OS, otherwise
-            // Force32Bit.
+            // Default for both report server bitness modes: X64 on a 64-bit OS, otherwise
+            // X86.
             this.osBitness = GetOSBitness();
             this.settingsRepository = new SettingsRepository();
 
@@ -208,7 +208,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         #region SqlFields
         /// <summary>
         /// Returns false to stay on the page. Errors marked IgnoreValidationError only produce a
-        /// Cancel/Continue dialog; any other error shows a plain error dialog and blocks
+        /// Cancel/Proceed dialog; any other error shows a plain error dialog and blocks
         /// navigation. With several failing products the messages are all listed, but the exception
         /// message and details are those of the last one.
         /// </summary>
@@ -254,7 +254,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             if (noErrorMessage == false &&
                 !hasValidationError)
             {
-                var showSQlErrorDialogResult = this.ShowSqlErrorDialog(errorMessage, exceptionMessage, exceptionDetails, new List<DialogOption> { DialogOption.Cancel, DialogOption.Continue });
+                var showSQlErrorDialogResult = this.ShowSqlErrorDialog(errorMessage, exceptionMessage, exceptionDetails, new List<DialogOption> { DialogOption.Cancel, DialogOption.Proceed });
                 if (showSQlErrorDialogResult == DialogOption.Cancel)
                 {
                     return false;
@@ -303,7 +303,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         private BitnessMode GetOSBitness()
         {
-            return PlatformArchitectureHelper.Is64Bit ? BitnessMode.Force64Bit : BitnessMode.Force32Bit;
+            return PlatformArchitectureHelper.Is64Bit ? BitnessMode.X64 : BitnessMode.X86;
         }
         #endregion
     }

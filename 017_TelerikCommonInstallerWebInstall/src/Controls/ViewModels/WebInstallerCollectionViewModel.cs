@@ -189,7 +189,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         private bool ProductIsInstalled(ProductViewModel product)
         {
             return product.StateIndicator == StateIndicator.RequiredForUpdate
-                    || product.StateIndicator == StateIndicator.Installed;
+                    || product.StateIndicator == StateIndicator.Full;
         }
 
         /// <summary>
