@@ -7,7 +7,6 @@ using System;
 using System.Net.NetworkInformation;
 using System.Windows;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.Services.Tracking;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;

@@ -6,7 +6,6 @@
 using System.Windows;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
-using Telerik.CommonInstaller.Application.Trial;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;

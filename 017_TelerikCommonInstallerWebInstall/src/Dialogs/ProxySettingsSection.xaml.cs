@@ -5,9 +5,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.CommonInstaller.Application.Configuration.Proxy;
-using Telerik.CommonInstaller.Application.Configuration.Web;
-using Telerik.CommonInstaller.Application.DataModels.NugetConfig;
 using Telerik.CommonInstaller.Application.Helpers;
 
 namespace Telerik.CommonInstaller.WebInstaller.Dialogs

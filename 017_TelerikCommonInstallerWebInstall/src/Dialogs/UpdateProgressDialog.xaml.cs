@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.CommonInstaller.Application.Localization;
 
 namespace Telerik.CommonInstaller.WebInstaller.Dialogs
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
-using Telerik.CommonInstaller.InstallerUIBase.Utils.Analytics;
 
 namespace Telerik.CommonInstaller.WebInstaller.Pages
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.DialogService;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;
-using Telerik.CommonInstaller.InstallerUIBase.Helpers.Interfaces;
 using Telerik.CommonInstaller.WebInstaller.Helpers;
 
 namespace Telerik.CommonInstaller.WebInstaller.Privacy

@@ -8,7 +8,6 @@ using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.Actions.ProductActions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.DataModel.Features;
-using Telerik.CommonInstaller.Application.Enums.Dialogs;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;

@@ -1,7 +1,6 @@
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.Navigation;
-using Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.Views;
 using Telerik.CommonInstaller.WebInstaller.Helpers;
 
 namespace Telerik.CommonInstaller.WebInstaller.ViewModels

@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.Services.Tracking;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;
 
 namespace Telerik.CommonInstaller.WebInstaller.Dialogs.Views
