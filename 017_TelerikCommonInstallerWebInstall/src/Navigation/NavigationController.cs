@@ -49,14 +49,14 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
 
             switch (((NavigationEventArgs)e).Action)
             {
-                case NavigationAction.GoBackOnOptionsPage:
+                case NavigationAction.Back:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<ProductsSelectionPage, WebInstallerProductSelectionViewModel>(viewModel);
                     break;
-                case NavigationAction.NextWithoutPackagesDownload:
+                case NavigationAction.Customization:
                 case NavigationAction.Option:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<ProductsOptionPage, ProductsOptionsPageViewModel>(viewModel);
                     break;
-                case NavigationAction.GoForwardFromOptionsPage:
+                case NavigationAction.Authenticate:
                     if (this.installerWorkflowDetector.IsRegistrationDisabled)
                     {
                         this.GetViewModelAndNavigateToSubsequentPageAsync<LoginOnlyAuthenticationPage, WebInstallerLoginOnlyAuthenticationPageViewModel>(viewModel);
@@ -68,10 +68,9 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
 
                     break;
                 case NavigationAction.Install:
-                case NavigationAction.StartInstallation:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<InstallationProgressPage, InstallationProgressPageViewModel>(viewModel);
                     break;
-                case NavigationAction.InstallationCompleted:
+                case NavigationAction.InstallationFinished:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<SummaryPage, SummaryPageViewModel>(viewModel);
                     break;
                 default:

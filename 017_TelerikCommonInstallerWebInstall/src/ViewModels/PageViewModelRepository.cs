@@ -187,7 +187,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                         this.productActions,
                         installationService,
                         this.GetBannerIterationInfo(productsVersions),
-                        new NavigationEventArgs(NavigationAction.InstallationCompleted),
+                        new NavigationEventArgs(NavigationAction.InstallationFinished),
                         true);
 
                 // Banner rotation starts before the model is handed to the page.
@@ -278,8 +278,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             // and the next button is labelled NEXT.
             return new ProductsOptionsPageViewModel(
                 this.productActions, 
-                new NavigationEventArgs(NavigationAction.GoBackOnOptionsPage),
-                new NavigationEventArgs(NavigationAction.GoForwardFromOptionsPage),
+                new NavigationEventArgs(NavigationAction.Back),
+                new NavigationEventArgs(NavigationAction.Authenticate),
                 NextButtonText,
                 customizationText,
                 productCollection.AdditionalInfo);
@@ -320,7 +320,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         /// </summary>
         private void NavigationPageViewModel_Navigated(object sender, NavigationEventArgsBase e)
         {
-            if (e is NavigationEventArgs && ((NavigationEventArgs)e).Action == NavigationAction.StartInstallation)
+            if (e is NavigationEventArgs && ((NavigationEventArgs)e).Action == NavigationAction.Install)
             {
                 this.privacyAgreementConsentCollector.CollectConsent(AuthenticationService.Instance.CurrentAccessToken);
             }

@@ -142,7 +142,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         protected override NavigationAction GetNextNavigationAction()
         {
-            return NavigationAction.NextWithoutPackagesDownload;
+            return NavigationAction.Customization;
         }
 
         /// <summary>
