@@ -96,7 +96,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
                 try
                 {
                     var fileSize = context.FileSize > 0 ? context.FileSize : 0L;
-                    context.LocalFile = this.storage.CreateUserScopedFileStreamWithRandomName((int) DirectoryType.USER_CONTENT, fileSize);
+                    context.LocalFile = this.storage.CreateUserScopedFileStreamWithRandomName(DownloadsStorage.FileRetryCount, fileSize);
                 }
                 catch (Exception ex)
                 {
@@ -110,7 +110,9 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             }
 
             var myTaskScheduler = new LimitedConcurrencyLevelTaskScheduler(maxDegreeOfParallelism: 2);
-            var factory = new TaskFactory(myTaskScheduler);
+            // The segments don't show their scheduler to what they await: Mono's web responses read by
+            // awaiting, and their continuations can't wait behind the segments that wait for them.
+            var factory = new TaskFactory(CancellationToken.None, TaskCreationOptions.HideScheduler, TaskContinuationOptions.HideScheduler, myTaskScheduler);
             var segmentTasks = context.Segments.Where(segment => segment.Status != SegmentStatus.Completed).Select(segment => factory.StartNew(state => this.ProcessSegment(context, (Segment)state, retryPolicy), segment, context.CancellationToken.Token)).ToArray();
             factory.ContinueWhenAll(segmentTasks, result =>
             {
@@ -216,7 +218,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
 
         void ProcessStream(HttpWebResponse response, Stream responseStream, DownloadContext context, Segment segment, bool ignoreCancellation = false)
         {
-            var bufferLength = context.FileSize > 0 ? (int) (context.FileSize/200) : 81920; //81920 is Stream.CopyTo's default buffer size
+            var bufferLength = context.FileSize >= 200 ? (int) (context.FileSize/200) : 81920; //81920 is Stream.CopyTo's default buffer size
             if (context.DownloadChunkSize <= bufferLength)
             {
                 double halfDownloadSizeRoundedUpwards = Math.Ceiling(context.DownloadChunkSize/2.0);
@@ -226,7 +228,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             var buffer = new byte[bufferLength];
             var stopwatch = Stopwatch.StartNew();
 
-            using (var localFile = this.storage.OpenFile((int) DirectoryType.USER_CONTENT,context.LocalFile, FileAccess.Write, FileShare.Write))
+            using (var localFile = this.storage.OpenFile(DownloadsStorage.FileRetryCount, context.LocalFile, FileAccess.Write, FileShare.Write))
             {
                 // Seek to the beginning of this segment
                 lock (context)
