@@ -86,6 +86,11 @@ namespace Telerik.CommonInstaller.Application.Services
 
         public AccessToken CurrentAccessToken { get; set; }
 
+        public bool UserCredentialsValid
+        {
+            get { return this.CurrentAccessToken != null; }
+        }
+
         public virtual AuthenticationResult Login(string user, string password, bool rememberCredentials, bool useRemembered = true)
         {
             this.sessionService.StartSession(ConfigurationManager.AppSettings["CurrentCollection"]);
@@ -112,7 +117,7 @@ namespace Telerik.CommonInstaller.Application.Services
             catch (Exception ex)
             {
                 this.ReportHandledError(ex, "WebLoginError");
-                return AuthenticationResult.Failure;
+                return AuthenticationResult.Failed;
             }
 
             if (rememberCredentials)
@@ -157,7 +162,7 @@ namespace Telerik.CommonInstaller.Application.Services
                 return new OperationResult(string.Empty, true);
             }
 
-            if (status == SignupStatus.EmailAlreadyUsed)
+            if (status == SignupStatus.Conflict)
             {
                 return new OperationResult("A user with the specified email already exists", false);
             }

@@ -7,7 +7,7 @@ using VisualStudioDetection;
 
 namespace Telerik.CommonInstaller.Detection.Helpers
 {
-    internal class VSInfosRetriever : IVSInfosRetriever
+    public class VSInfosRetriever : IVSInfosRetriever
     {
         public IEnumerable<IVisualStudioInfo> GetAllVSInfos()
         {
