@@ -52,7 +52,11 @@ namespace Telerik.CommonInstaller.ControlPanel
 
             var selfUpdateProvider = new SelfUpdateProvider(shutDownAction, genericDialogService);
 			var cache = new InstallationStateCache();
+			// A damaged user settings file is removed before the settings are first read; then the
+			// settings are upgraded from an earlier version and the working folders and proxy are filled in.
+			new UserSettingsIntegrityValidator().EnsureUserSettingsIntegrity();
 			var settingsRepository = new ControlPanelSettingsRepository();
+			settingsRepository.EnsureSettingsInitialized();
 
 			var collector = new ControlPanelPrivacyAgreementConsentCollector(
 				new PrivacyAgreementDialogService(this),

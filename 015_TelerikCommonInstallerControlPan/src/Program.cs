@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 
 using Telerik.CommonInstaller.Application.Helpers;
+using Telerik.CommonInstaller.DataAccess;
 
 namespace Telerik.CommonInstaller.ControlPanel
 {
@@ -13,10 +14,14 @@ namespace Telerik.CommonInstaller.ControlPanel
         private const string ShouldStartInstalledApp = "ShouldStartInstalledApp";
 		private const string ControlPanelExecutable = "ProgressControlPanel.exe";
 		private const string ControlPanelUpgradeCode = "72d919ce-a3dd-4df2-9b5b-cf94abd247ee";
+		private const string ApplicationName = "ControlPanel";
 
         [STAThread]
         public static void Main()
         {
+			// First, as the web installer does: every service client and error report below needs it.
+			RuntimeServiceClient.InitializeService(ApplicationName);
+
 			if (TryLaunchInstalledApplication())
 			{
 				return;

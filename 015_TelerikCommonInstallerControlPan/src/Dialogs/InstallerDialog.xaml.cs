@@ -22,6 +22,14 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs
 			this.DataContext = new InstallerDialogViewModel(title, message, options, this);
 		}
 
+		public InstallerDialog(string title, string message, string exceptionMessage, string exceptionDetails, IList<DialogOption> options)
+		{
+			InitializeComponent();
+			this.DialogResult = DialogOption.No;
+
+			this.DataContext = new InstallerDialogViewModel(title, message, exceptionMessage, exceptionDetails, options, this);
+		}
+
 		public override DialogOption DialogResult { get; set; }
 	}
 }

@@ -31,6 +31,11 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
             return new InstallerDialog(title, message, options);
         }
 
+        public DialogBase CreateInstallerDialog(string title, string message, string exceptionMessage, string exceptionDetails, IList<DialogOption> options)
+        {
+            return new InstallerDialog(title, message, exceptionMessage, exceptionDetails, options);
+        }
+
         public DialogBase CreateConnectivityTroubleshootingDialog(string title)
         {
             return new ConnectivityTroubleshootingDialog(title);

@@ -37,6 +37,11 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
             return DialogFactory.Instance.CreateInstallerDialog(title, message, options);
         }
 
+        protected override DialogBase CreateInstallerDialog(string title, string message, string exceptionMessage, string exceptionDetails, IList<DialogOption> options)
+        {
+            return DialogFactory.Instance.CreateInstallerDialog(title, message, exceptionMessage, exceptionDetails, options);
+        }
+
         protected override DialogBase CreateCancelDialog()
         {
             return DialogFactory.Instance.CreateCancelDialog();

@@ -78,6 +78,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
 
             switch (e.Action)
             {
+                case NavigationAction.Register:
+                    // Accounts are made on the browser sign-in page, which the login page opens.
                 case NavigationAction.Login:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<LoginPage, LoginPageViewModel>(viewModel);
                     break;

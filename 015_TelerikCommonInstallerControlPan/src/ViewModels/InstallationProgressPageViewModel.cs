@@ -10,7 +10,6 @@ using Telerik.CommonInstaller.ControlPanel.Dialogs.Interfaces;
 using Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels;
 using Telerik.CommonInstaller.InstallerUIBase.Banners;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
-using Telerik.CommonInstaller.InstallerUIBase.Logging;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.Pages;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
@@ -62,20 +61,20 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             errorSummaryDialogService.ShowErrorSummary(productSummaryViewModels, errorReports);
         }
 
-        private List<ProductSummaryViewModel> CreateProductSummaryViewModels(IEnumerable<ProductVersion> products, InstallationSummary summary)
+        private List<Dialogs.ViewModels.ProductSummaryViewModel> CreateProductSummaryViewModels(IEnumerable<ProductVersion> products, InstallationSummary summary)
         {
-            var productSummaryViewModels = new List<ProductSummaryViewModel>();
+            var productSummaryViewModels = new List<Dialogs.ViewModels.ProductSummaryViewModel>();
 
             foreach (var item in products)
             {
                 // Only products with a succeeded action appear in the summary list; failed
                 // products show up only through the error reports. With several matches, the first
                 // one is used.
-                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Succeeded).FirstOrDefault();
+                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Success).FirstOrDefault();
 
                 if (actionSummary != null)
                 {
-                    var productSummaryViewModel = new ProductSummaryViewModel(item.Name, item.Version,
+                    var productSummaryViewModel = new Dialogs.ViewModels.ProductSummaryViewModel(item.Name, item.Version,
                         item.LicenseType.ToString(), item.Group, actionSummary.FinishState);
                     productSummaryViewModels.Add(productSummaryViewModel);
                 }

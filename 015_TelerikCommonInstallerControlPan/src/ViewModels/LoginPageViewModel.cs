@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.ProductData;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.Application.NuGet;
 using Telerik.CommonInstaller.Application.UserSettings;

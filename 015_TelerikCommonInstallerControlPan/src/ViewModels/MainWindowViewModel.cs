@@ -19,8 +19,6 @@ using Telerik.CommonInstaller.ControlPanel.Dialogs;
 using Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels;
 using Telerik.CommonInstaller.ControlPanel.Navigation;
 using Telerik.CommonInstaller.ControlPanel.Pages;
-using Telerik.CommonInstaller.ControlPanel.Pages.FeedbackPages;
-using Telerik.CommonInstaller.ControlPanel.Resources.Strings;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
@@ -417,7 +415,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             // The email goes to the dialog only while a page other than the login page is shown;
             // on the login page the dialog gets an empty string.
             var email = this.userLoggedIn ? this.LoggedUserEmail : string.Empty;
-            this.dialogService.ShowDialog<OptionsDialog>(new OptionsDialogViewModel(this.mainDispatcher, this.settingsRepository, email));
+            this.dialogService.ShowDialog<OptionsDialog>(new Dialogs.ViewModels.OptionsDialogViewModel(this.mainDispatcher, this.settingsRepository, email));
 
             if (currentPage.UIPage.DataContext is ProductsPageViewModel)
             {

@@ -506,6 +506,30 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             return productSelections;
         }
 
+        /// <summary>
+        /// Gets the install, update, modify, repair and remove actions the user has selected for this
+        /// product. A version action that stands for a selected default action (the same version's
+        /// install, update or uninstall, or an uninstall covered by remove-all) is taken once, from the
+        /// default view.
+        /// </summary>
+        public IEnumerable<InstallActionBase> GetPendingActions()
+        {
+            var dependencyManager = new ProductActionsDependencyManager(InstallationHelper.Instance);
+            var defaultActions = this.DefaultActions
+                .Where(a => a.IsSelected)
+                .Select(a => a.Action)
+                .OfType<ProductInstallActionBase>()
+                .ToArray();
+            var versionActions = this.AllVersionsActions
+                .Where(a => a.IsSelected)
+                .Select(a => a.Action)
+                .OfType<ProductInstallActionBase>()
+                .Where(v => !dependencyManager.GetMatchingActions(v, defaultActions).Any()
+                            && !defaultActions.Any(d => dependencyManager.GetMatchingActions(d, new[] { v }).Any()));
+
+            return defaultActions.Concat(versionActions).Select(a => a.Action).ToList();
+        }
+
         internal void ResolveIdenticalInstallerDependencies()
         {
             // Install actions stay enabled unless an identical installer for the latest version is

@@ -19,5 +19,13 @@ namespace Telerik.CommonInstaller.ControlPanel.Pages
             var button = (Button)sender;
             button.Focus();
         }
+
+        /// <summary>
+        /// A password box does not bind its password, so the form's password field is set here.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.LoginPageViewModel)this.DataContext).LoginForm.PasswordField.Value = this.passwordBox.Password;
+        }
     }
 }

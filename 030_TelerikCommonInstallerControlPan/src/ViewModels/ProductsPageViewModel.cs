@@ -26,7 +26,7 @@ using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 
 namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 {
-    public class ProductsPageViewModel : NavigationPageViewModel
+    public class ProductsPageViewModel : NavigationPageViewModel, IProductsPageViewModel
     {
         public ProductsPageViewModel(IInstallerDialogService dialogService)
         {

@@ -261,6 +261,14 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels
             }
         }
 
+        public string Error
+        {
+            get
+            {
+                return this.errors.GetErrorSummary();
+            }
+        }
+
         public string this[string columnName]
         {
             get
