@@ -14,5 +14,18 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs
         {
             this.Close();
         }
+
+        /// <summary>
+        /// A password box does not bind its password, so the proxy and NuGet passwords are set here.
+        /// </summary>
+        private void OnProxyPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.OptionsDialogViewModel)this.DataContext).ProxySettingsSectionViewModel.Password = this.proxyPasswordBox.Password;
+        }
+
+        private void OnNuGetPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.OptionsDialogViewModel)this.DataContext).NuGetSettingsViewModel.Password = this.nuGetPasswordBox.Password;
+        }
     }
 }
