@@ -1,6 +1,5 @@
 using System;
 using Telerik.CommonInstaller.Application.UserSettings;
-using Telerik.CommonInstaller.Application.UserSettings.Data;
 using Telerik.CommonInstaller.SystemWrappers.Helpers;
 
 namespace Telerik.CommonInstaller.ControlPanel.UserSettings

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.CommonInstaller.Application.DataModel;
-using Telerik.CommonInstaller.ControlPanel.InfoPaneViews;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 
 namespace Telerik.CommonInstaller.ControlPanel.Pages
