@@ -15,17 +15,17 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
                 throw new ArgumentException();
             }
             // Expired is checked first with group containment, matching the text converter.
-            if (Application.DataModel.ExpirationStatus.Expired12Month.HasFlag(subscription.ExpirationStatus))
+            if (Application.DataModel.ExpirationStatus.Expired.HasFlag(subscription.ExpirationStatus))
             {
                 return "#FF0000";
             }
             // Exact equality here, unlike the text converter's HasFlag test, so a combined status
             // matches neither branch and throws.
-            if (Application.DataModel.ExpirationStatus.BetweenBeginAnd12MonthsEnd == subscription.ExpirationStatus)
+            if (Application.DataModel.ExpirationStatus.Expiring == subscription.ExpirationStatus)
             {
                 return "#E2951B";
             }
-            if (Application.DataModel.ExpirationStatus.BetweenBeginAnd20MonthsEnd == subscription.ExpirationStatus)
+            if (Application.DataModel.ExpirationStatus.Active == subscription.ExpirationStatus)
             {
                 // Returns a resource brush while the other branches return hex strings, so the
                 // binding target must accept both kinds.

@@ -24,12 +24,12 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
             // HasFlag is called on the group, so this tests whether the subscription's status lies
             // within Expired12Month. Because it is checked first, a status inside both groups
             // reads as expired.
-            if (Application.DataModel.ExpirationStatus.Expired12Month.HasFlag(subscription.ExpirationStatus))
+            if (Application.DataModel.ExpirationStatus.Expired.HasFlag(subscription.ExpirationStatus))
             {
                 return string.Format("Expired on {0}", expDate);
             }
-            if (Application.DataModel.ExpirationStatus.BetweenBeginAnd12MonthsEnd.HasFlag(subscription.ExpirationStatus) ||
-                Application.DataModel.ExpirationStatus.BetweenBeginAnd20MonthsEnd.HasFlag(subscription.ExpirationStatus))
+            if (Application.DataModel.ExpirationStatus.Expiring.HasFlag(subscription.ExpirationStatus) ||
+                Application.DataModel.ExpirationStatus.Active.HasFlag(subscription.ExpirationStatus))
             {
                 return string.Format("Expires on {0}", expDate);
             }

@@ -59,7 +59,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
 
             switch (((DialogButton)item).DialogOption)
             {
-                case (DialogOption.Ok):
+                case (DialogOption.OK):
                     return OKButtonTemplate;
                 case (DialogOption.Proceed):
                     return ProceedButtonTemplate;

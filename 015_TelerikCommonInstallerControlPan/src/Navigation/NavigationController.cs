@@ -162,7 +162,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
                 var installedProducts = installationProgressPageViewModelBase
                     .InstallationSummary
                     .ActionSummaries
-                    .Where(s => s.FinishState == FinishState.Success)
+                    .Where(s => s.FinishState == FinishState.Successful)
                     .Where(s => s.Type == ActionSummary.ActionType.Install)
                     .Select(s => new InstallFinishedUrlBuilder.ProductVersion
                                      {
@@ -183,7 +183,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
                 var uninstalledProducts = installationProgressPageViewModelBase
                     .InstallationSummary
                     .ActionSummaries
-                    .Where(s => s.FinishState == FinishState.Success)
+                    .Where(s => s.FinishState == FinishState.Successful)
                     .Where(s => s.Type == ActionSummary.ActionType.Uninstall)
                     .Where(
                         s =>

@@ -70,7 +70,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 // Only products with a succeeded action appear in the summary list; failed
                 // products show up only through the error reports. With several matches, the first
                 // one is used.
-                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Success).FirstOrDefault();
+                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Successful).FirstOrDefault();
 
                 if (actionSummary != null)
                 {

@@ -346,7 +346,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
         {
             // Only InvalidCredentials counts as failure; every other result goes down the success
             // path.
-            if (authenticationResult == AuthenticationResult.InvalidCredentials)
+            if (authenticationResult == AuthenticationResult.Failed)
             {
                 this.SetForgotPasswordLayout();
                 // Busy is cleared only on this branch; on success it stays set while the update

@@ -16,6 +16,7 @@ using Telerik.CommonInstaller.Application.DataModel.ProductVersionDetection;
 using Telerik.CommonInstaller.ControlPanel.Actions;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
+using RelatedInstallerDetector = Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector;
 
 namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 {
@@ -769,15 +770,15 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 return "INSTALLED";
             }
    
-            // An older detected version counts as not installed in the status text, although
-            // IsInstalled is still true for it. Any other state throws.
+            // A detected version none of whose parts is installed counts as not installed in the
+            // status text, although IsInstalled is still true for it. Any other state throws.
             switch (determinedProductVersion.ProductInstallationState)
             {
-                case ProductInstallationState.Exact:
+                case ProductInstallationState.FullyInstalled:
                     return "INSTALLED";
-                case ProductInstallationState.Newer:
+                case ProductInstallationState.PartiallyInstalled:
                     return "INSTALLED";
-                case ProductInstallationState.Older:
+                case ProductInstallationState.NotInstalled:
                     return "NOT INSTALLED";
                 default:
                     throw new InvalidOperationException("Unexpected product installation state.");
@@ -818,7 +819,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
             // An undetermined version has no version number, so only the relation (newer or one of
             // the older kinds) is shown. Any other relation throws.
-            if (undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.Newer)
+            if (undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.NewerVersion)
             {
                 if (model.CheckHasExpired())
                 {
@@ -827,10 +828,10 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 return "NEWER VERSION";
             }
 
-            if (undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.Older ||
-                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.OlderLaunchDate ||
-                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.OlderRelease ||
-                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.OlderForLocalUser)
+            if (undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.PreviousVersion ||
+                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.ParallelPreviousVersion ||
+                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.ConflictingVersion ||
+                undeterminedProductVersion.Relation == RelatedInstallerDetector.InstallerRelation.Identical)
             {
                 if (model.CheckHasExpired())
                 {

@@ -777,8 +777,8 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             // The null-license entry acts as "all licenses" and is kept first. Line 741 selects
             // index 0 as the default.
             this.LicenseTypeFilters.Add(new LicenseTypeFilter(null));
-            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Unknown));
-            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Licensed));
+            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Trial));
+            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Purchase));
             this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Free));
             // Selecting the first filter here runs the full refresh chain: install-all state, the
             // filtered lists and the per-license checkboxes. Tracking is still off (set at line

@@ -102,11 +102,11 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
 			if (HasInstallationBlockingIssues)
 			{
-				action = ProductStatusAction.None;
+				action = ProductStatusAction.UnableToInstall;
 			}
 			else if (IsInstalled)
 			{
-				action = ProductStatusAction.ModifyExisting;
+				action = ProductStatusAction.AlreadyInstalled;
 			}
 
 			var selectedAction = Actions

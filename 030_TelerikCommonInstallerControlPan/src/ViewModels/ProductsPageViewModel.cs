@@ -68,7 +68,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
         {
             lock (SyncObject)
             {
-                InstallationStateDetector.RefreshCache();
+                InstallationStateCache.RefreshCache();
 
                 foreach (var productViewModel in this.Products)
                 {
@@ -168,8 +168,8 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             NavigateBackCommand = new DelegateCommand(NavigateBack);
 
             this.LicenseTypeFilters.Add(new LicenseTypeFilter(null));
-            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Subscription));
-            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Maintenance));
+            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Purchase));
+            this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Free));
             this.LicenseTypeFilters.Add(new LicenseTypeFilter(LicenseType.Trial));
             this.SelectedLicenseTypeFilter = this.LicenseTypeFilters[0];
 
@@ -281,9 +281,9 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
             foreach (var action in massUpdateActions)
             {
-                if (action.action.Action.IsEnabled)
+                if (action.action.IsEnabled)
                 {
-                    action.action.Action.IsSelected = true;
+                    action.action.IsSelected = true;
                 }
             }
         }
@@ -400,9 +400,9 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             {
                 switch (productFamily.Value)
                 {
-                    case ProductFamily.DevSkim:
+                    case ProductFamily.UI:
                         return TelerikWebsiteLinks.Instance.DefaultPurchaseUri;
-                    case ProductFamily.WinForms:
+                    case ProductFamily.Reporting:
                         return TelerikWebsiteLinks.Instance.DefaultPurchaseUri;
                     default:
                         return TelerikWebsiteLinks.Instance.DefaultPurchaseUri;
