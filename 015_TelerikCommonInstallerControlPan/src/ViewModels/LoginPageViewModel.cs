@@ -77,7 +77,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
         private bool nuGetCheckBoxMetricReported;
 
         /// <summary>
-        /// Raised on the UI thread after any login result other than InvalidCredentials, carrying
+        /// Raised on the UI thread after any login result other than Failed, carrying
         /// the email and password from the form.
         /// </summary>
         public event EventHandler<CredentialsEventArgs> AuthenticationSucceeded;
@@ -344,7 +344,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
         protected void OnAfterLogin(AuthenticationResult authenticationResult)
         {
-            // Only InvalidCredentials counts as failure; every other result goes down the success
+            // Only Failed counts as failure; every other result goes down the success
             // path.
             if (authenticationResult == AuthenticationResult.Failed)
             {
