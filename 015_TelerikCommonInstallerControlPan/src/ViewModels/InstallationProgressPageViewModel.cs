@@ -13,6 +13,7 @@ using Telerik.CommonInstaller.InstallerUIBase.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.Pages;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
+using ProductSummaryViewModel = Telerik.CommonInstaller.ControlPanel.ProductSummaryViewModel;
 
 namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 {
@@ -61,9 +62,9 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             errorSummaryDialogService.ShowErrorSummary(productSummaryViewModels, errorReports);
         }
 
-        private List<Dialogs.ViewModels.ProductSummaryViewModel> CreateProductSummaryViewModels(IEnumerable<ProductVersion> products, InstallationSummary summary)
+        private List<ProductSummaryViewModel> CreateProductSummaryViewModels(IEnumerable<ProductVersion> products, InstallationSummary summary)
         {
-            var productSummaryViewModels = new List<Dialogs.ViewModels.ProductSummaryViewModel>();
+            var productSummaryViewModels = new List<ProductSummaryViewModel>();
 
             foreach (var item in products)
             {
@@ -74,7 +75,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
                 if (actionSummary != null)
                 {
-                    var productSummaryViewModel = new Dialogs.ViewModels.ProductSummaryViewModel(item.Name, item.Version,
+                    var productSummaryViewModel = new ProductSummaryViewModel(item.Name, item.Version,
                         item.LicenseType.ToString(), item.Group, actionSummary.FinishState);
                     productSummaryViewModels.Add(productSummaryViewModel);
                 }

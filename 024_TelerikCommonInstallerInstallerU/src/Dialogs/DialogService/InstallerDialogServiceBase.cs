@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.InstallerComponents;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;
@@ -16,7 +15,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.DialogService
         public InstallerDialogServiceBase(Window owner) : base(owner) { }
 
         public void ShowDialog(string title, string message) =>
-            ShowDialog(title, message, new[] { DialogOption.Ok });
+            ShowDialog(title, message, new[] { DialogOption.OK });
 
         public DialogOption ShowDialog(string title, string message, IList<DialogOption> options) =>
             ShowDialog(title, message, options, RequestedDialogType.InstallerDialog);

@@ -1,10 +1,10 @@
 using System;
 using System.Security.Principal;
 using Microsoft.Win32.TaskScheduler;
-using Telerik.CommonInstaller.Application.ControlPanel.Scheduling;
+using Telerik.CommonInstaller.Application.Scheduling;
 using Microsoft.Win32;
 
-namespace Telerik.CommonInstaller.Application.ControlPanel.Notifications.Scheduling
+namespace Telerik.CommonInstaller.Application.Notifications.Scheduling
 {
     /// <summary>
     /// Manages one scheduled task per Windows user in the Task Scheduler root folder, named after
@@ -111,7 +111,7 @@ namespace Telerik.CommonInstaller.Application.ControlPanel.Notifications.Schedul
 
         private const string CurrentUserTaskNamePattern = "Telerik Control Panel Notifier {0}";
         private const string ControlPanelTaskDescription = "This task triggers the Telerik Control Panel notifications.";
-        private const string ControlPanelNotificationToolName = "TelerikControlPanelNotifier.exe";
+        private const string ControlPanelNotificationToolName = "RaldaTo.exe";
 
         private const int RandomHourMinBoundary = 11;
         private const int RandomHourMaxBoundary = 18;
