@@ -13,7 +13,7 @@ using Telerik.CommonInstaller.InstallerUIBase.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.Pages;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
-using ProductSummaryViewModel = Telerik.CommonInstaller.ControlPanel.ProductSummaryViewModel;
+using ProductSummaryViewModel = Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels.ProductSummaryViewModel;
 
 namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 {
