@@ -78,6 +78,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
 
             switch (e.Action)
             {
+                case NavigationAction.Register:
+                    // Accounts are made on the browser sign-in page, which the login page opens.
                 case NavigationAction.Login:
                     this.GetViewModelAndNavigateToSubsequentPageAsync<LoginPage, LoginPageViewModel>(viewModel);
                     break;
@@ -160,7 +162,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
                 var installedProducts = installationProgressPageViewModelBase
                     .InstallationSummary
                     .ActionSummaries
-                    .Where(s => s.FinishState == FinishState.Success)
+                    .Where(s => s.FinishState == FinishState.Successful)
                     .Where(s => s.Type == ActionSummary.ActionType.Install)
                     .Select(s => new InstallFinishedUrlBuilder.ProductVersion
                                      {
@@ -181,7 +183,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Navigation
                 var uninstalledProducts = installationProgressPageViewModelBase
                     .InstallationSummary
                     .ActionSummaries
-                    .Where(s => s.FinishState == FinishState.Success)
+                    .Where(s => s.FinishState == FinishState.Successful)
                     .Where(s => s.Type == ActionSummary.ActionType.Uninstall)
                     .Where(
                         s =>

@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.CommonInstaller.Application.Helpers;
-using Telerik.CommonInstaller.Application.ProductData;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.Application.NuGet;
 using Telerik.CommonInstaller.Application.UserSettings;
@@ -78,7 +77,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
         private bool nuGetCheckBoxMetricReported;
 
         /// <summary>
-        /// Raised on the UI thread after any login result other than InvalidCredentials, carrying
+        /// Raised on the UI thread after any login result other than Failed, carrying
         /// the email and password from the form.
         /// </summary>
         public event EventHandler<CredentialsEventArgs> AuthenticationSucceeded;
@@ -345,9 +344,9 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
         protected void OnAfterLogin(AuthenticationResult authenticationResult)
         {
-            // Only InvalidCredentials counts as failure; every other result goes down the success
+            // Only Failed counts as failure; every other result goes down the success
             // path.
-            if (authenticationResult == AuthenticationResult.InvalidCredentials)
+            if (authenticationResult == AuthenticationResult.Failed)
             {
                 this.SetForgotPasswordLayout();
                 // Busy is cleared only on this branch; on success it stays set while the update
