@@ -81,7 +81,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
 
         public Window CreatePrivacyAgreementDialog(PrivacyAgreementDialogViewModel viewModel)
         {
-            return PrivacyAgreementDialog.Create(viewModel);
+            return WebInstaller.Dialogs.PrivacyAgreementDialog.Create(viewModel);
         }
 
         public DialogBase CreateCancelDialog()
