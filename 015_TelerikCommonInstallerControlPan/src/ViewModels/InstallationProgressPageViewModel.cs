@@ -10,7 +10,6 @@ using Telerik.CommonInstaller.ControlPanel.Dialogs.Interfaces;
 using Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels;
 using Telerik.CommonInstaller.InstallerUIBase.Banners;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
-using Telerik.CommonInstaller.InstallerUIBase.Logging;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.Pages;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
@@ -72,7 +71,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 // Only products with a succeeded action appear in the summary list; failed
                 // products show up only through the error reports. With several matches, the first
                 // one is used.
-                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Succeeded).FirstOrDefault();
+                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Successful).FirstOrDefault();
 
                 if (actionSummary != null)
                 {

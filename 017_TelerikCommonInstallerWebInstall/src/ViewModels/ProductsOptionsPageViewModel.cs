@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Unity;
 using Telerik.CommonInstaller.Application;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Helpers;
+using Telerik.CommonInstaller.Application.NuGet;
 using Telerik.CommonInstaller.Application.UserSettings;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
 using Telerik.CommonInstaller.SystemWrappers.OperatingSystem;
+using Telerik.CommonInstaller.WebInstaller.Controls.ViewModels;
 
 namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 {
@@ -35,8 +38,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             NextStepLabel = nextStepLabel;
             CustomizationText = customizationText;
 
-            // Default for both report server bitness modes: Force64Bit on a 64-bit OS, otherwise
-            // Force32Bit.
+            // Default for both report server bitness modes: X64 on a 64-bit OS, otherwise
+            // X86.
             this.osBitness = GetOSBitness();
             this.settingsRepository = new SettingsRepository();
 
@@ -58,6 +61,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         public ReportServerCustomizationViewModel ReportServerCustomizationViewModel { get; private set; }
 
         public SrdCustomizationViewModel SrdCustomizationViewModel { get; private set; }
+
+        public NuGetConfigCustomizationViewModel NuGetConfigCustomizationViewModel { get; private set; }
 
         public string NextStepLabel { get; private set; }
 
@@ -105,6 +110,19 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                 isReportServerConfigurationExpanded.Value,
                 reportServerConfigurationServiceAgentMode.Value,
                 reportServerConfigurationAppPoolMode.Value);
+        }
+
+        /// <summary>
+        /// Unity calls this on every build-up of the page; the feed option is made once, so the
+        /// user's choice stays when the page is shown again. The sign-in page sets the feed up.
+        /// </summary>
+        [InjectionMethod]
+        public void InitializeNuGetConfigCustomization(INuGetConfigurationOperator nuGetConfigurationOperator, INuGetConfigMigrationOperator nuGetConfigMigrationOperator)
+        {
+            if (this.NuGetConfigCustomizationViewModel == null)
+            {
+                this.NuGetConfigCustomizationViewModel = new NuGetConfigCustomizationViewModel(new List<ProductPreviewViewModel>(), false, nuGetConfigurationOperator, nuGetConfigMigrationOperator);
+            }
         }
 
         protected virtual IGlobalFeaturesRetriever CreateGlobalFeaturesRetriever()
@@ -190,7 +208,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         #region SqlFields
         /// <summary>
         /// Returns false to stay on the page. Errors marked IgnoreValidationError only produce a
-        /// Cancel/Continue dialog; any other error shows a plain error dialog and blocks
+        /// Cancel/Proceed dialog; any other error shows a plain error dialog and blocks
         /// navigation. With several failing products the messages are all listed, but the exception
         /// message and details are those of the last one.
         /// </summary>
@@ -236,7 +254,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             if (noErrorMessage == false &&
                 !hasValidationError)
             {
-                var showSQlErrorDialogResult = this.ShowSqlErrorDialog(errorMessage, exceptionMessage, exceptionDetails, new List<DialogOption> { DialogOption.Cancel, DialogOption.Continue });
+                var showSQlErrorDialogResult = this.ShowSqlErrorDialog(errorMessage, exceptionMessage, exceptionDetails, new List<DialogOption> { DialogOption.Cancel, DialogOption.Proceed });
                 if (showSQlErrorDialogResult == DialogOption.Cancel)
                 {
                     return false;
@@ -285,7 +303,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         private BitnessMode GetOSBitness()
         {
-            return PlatformArchitectureHelper.Is64Bit ? BitnessMode.Force64Bit : BitnessMode.Force32Bit;
+            return PlatformArchitectureHelper.Is64Bit ? BitnessMode.X64 : BitnessMode.X86;
         }
         #endregion
     }

@@ -119,7 +119,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             else
             {
                 ShowNextButtonHintAsync();
-                RaisePropertyChanged("ShouldShowNextButtonHint");
+                RaisePropertyChanged(nameof(TooltipHintVisible));
             }
         }
 
@@ -142,7 +142,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         protected override NavigationAction GetNextNavigationAction()
         {
-            return NavigationAction.NextWithoutPackagesDownload;
+            return NavigationAction.Customization;
         }
 
         /// <summary>
