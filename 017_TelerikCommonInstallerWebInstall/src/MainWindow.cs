@@ -21,6 +21,7 @@ namespace Telerik.CommonInstaller.WebInstaller
     using Application.Estimation.DiskCost;
     using Application.Helpers;
     using Application.Services;
+    using Application.UserSettings;
     using DataAccess;
     using DataAccess.Helpers;
     using InstallerUIBase.Dialogs.Interfaces;
@@ -59,6 +60,11 @@ namespace Telerik.CommonInstaller.WebInstaller
             IEstimationDetailsDialogService estimationDetailsDialogService = new EstimationDetailsDialogService(this);
             ITroubleshootingDialogService troubleshootingDialogService = new TroubleshootingDialogService(this);
             IBlockingIssuesInfoDialogService blockingIssuesInfoDialogService = new BlockingIssuesInfoDialogService(this);
+
+            // As in the control panel: a damaged user settings file is removed before the settings are
+            // first read, then the working folders and proxy are filled in.
+            new UserSettingsIntegrityValidator().EnsureUserSettingsIntegrity();
+            new SettingsRepository().EnsureSettingsInitialized();
 
             IInstallationStateDetector stateDetector = new InstallationStateCache();
 
