@@ -2,7 +2,7 @@
  * Stand-in for the maker's downloads and entitlement services: the installer configurations of
  * <data>/configurations/{code}.json, the releases of <data>/releases.json (free and trial releases are
  * public; purchased ones go to a signed-in user whose "Products" name them), file locations on this
- * server (<data>/files/{name}), licences, and the subscription reminders of the signed-in user.
+ * server (<data>/files/{name}), and the subscription reminders of the signed-in user.
  */
 namespace WebServicesStandIn
 {
@@ -15,8 +15,7 @@ namespace WebServicesStandIn
     public class Downloads
     {
         private const string Purchase = "Purchase";
-        private const string Trial = "Trial";
-        private static readonly string[] DownloadTypes = { null, "Free", Purchase, Trial };
+        private static readonly string[] DownloadTypes = { null, "Free", Purchase, "Trial" };
 
         private readonly string dataFolder;
         private readonly Accounts accounts;
@@ -79,40 +78,6 @@ namespace WebServicesStandIn
             }
 
             return Response.Json(serverAddress + "files/" + Uri.EscapeDataString((string)file["Name"]));
-        }
-
-        // POST a licence: { File, SessionId }; only for a signed-in user and a trial or purchased file.
-        public Response CreateLicense(Request request)
-        {
-            JObject user = this.accounts.SignedInUser(request);
-            if (user == null)
-            {
-                return Response.Error(401, "sign_in_required");
-            }
-
-            JObject body = JObject.Parse(request.BodyText);
-            JObject release;
-            JObject file = this.FindFile((string)body["File"]?["FileId"], out release);
-            if (file == null)
-            {
-                return Response.Error(404, "no_such_file");
-            }
-
-            string type = TypeOf(release);
-            if (type != Trial && !(type == Purchase && Owns(user, release)))
-            {
-                return Response.Error(400, "no_licence_for_" + (type ?? "unknown").ToLowerInvariant() + "_file");
-            }
-
-            return Response.Json(new JObject
-            {
-                ["LicenseId"] = Guid.NewGuid().ToString(),
-                ["LicenseType"] = type,
-                ["ProductCode"] = release["ProductCode"],
-                ["FileId"] = file["Id"],
-                ["User"] = user["Email"],
-                ["SessionId"] = body["SessionId"]
-            });
         }
 
         // GET reminders: the user's subscriptions expiring from daysAgo days back to daysAfter days on.

@@ -1,6 +1,7 @@
 /*
- * Stand-in for the maker's tracking service (metrics, error reports, events) and error-notification
- * SOAP service (AddNewErrorNotification over basicHttpBinding). What arrives is kept, one JSON object a
+ * Stand-in for the maker's tracking service (metrics, error reports, events), error-notification
+ * SOAP service (AddNewErrorNotification over basicHttpBinding) and licence service, which, as a stand-in
+ * for a licence server, refuses every licence it is asked for. What arrives is kept, one JSON object a
  * line, in <data>/received/{kind}.log, so that a test or a person can read it back.
  */
 namespace WebServicesStandIn
@@ -45,6 +46,15 @@ namespace WebServicesStandIn
 
             this.Keep(kind, JObject.Parse(request.BodyText));
             return Response.Json(new { received = true });
+        }
+
+        // POST a licence request: kept with the caller's account, and refused.
+        public Response Licence(Request request)
+        {
+            JObject licenceRequest = JObject.Parse(request.BodyText);
+            licenceRequest["User"] = (string)this.accounts.SignedInUser(request)?["Email"];
+            this.Keep("licenses", licenceRequest);
+            return Response.Error(403, "no_licence_from_a_stand_in");
         }
 
         // The SOAP operation: anonymous (empty name) or a known user's name and password; the

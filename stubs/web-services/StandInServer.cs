@@ -134,7 +134,7 @@ namespace WebServicesStandIn
                 case "/downloads/v1/releases/purchased/msi":
                     return this.downloads.Releases(request, true, true);
                 case "/downloads/v1/licenses":
-                    return this.downloads.CreateLicense(request);
+                    return this.received.Licence(request);
                 case "/errornotificationservice.svc":
                     return this.received.ErrorNotification(request);
             }

@@ -82,8 +82,8 @@ namespace Telerik.CommonInstaller.Tests.P018
             Assert.Equal(2, installation.ProgressTracker.CompletedInstallOperationsCount);
             Assert.True(File.Exists(Path.Combine(InstallationHelper.Instance.DownloadDir, grid1.FileName)));
             Assert.True(Catalogue.Eventually(() => ServicesStandIn.Received("events").Count(e => (string)e["Type"] == "InstallationEnd" &&
-                ((string)e["Data"]["ArtifactId"] == grid1.FileId.ToString() && !e["Data"]["LicenseInfo"].HasValues ||
-                 (string)e["Data"]["ArtifactId"] == charts.FileId.ToString() && (string)e["Data"]["LicenseInfo"]["LicenseType"] == "Trial")) == 2));
+                ((string)e["Data"]["ArtifactId"] == grid1.FileId.ToString() || (string)e["Data"]["ArtifactId"] == charts.FileId.ToString())) == 2));
+            Assert.Equal(new[] { charts.FileId }, ServicesStandIn.Received("licenses").Select(l => (Guid)l["File"]["FileId"]).Where(id => id == grid1.FileId || id == charts.FileId).Distinct());
 
             items["GRID"].RefreshState();
             Run(items["GRID"].Actions.OfType<ProductRepairAction>());

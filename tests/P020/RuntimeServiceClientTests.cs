@@ -101,16 +101,15 @@ namespace Telerik.CommonInstaller.Tests.P020
         }
 
         [Fact]
-        public void ALicenceIsCreatedForATrialFileAndRefusedForAFreeOne()
+        public void ALicenceAskedForIsSentWithTheUserAndItsRefusalReported()
         {
             this.client.SetCurrentUser("ann@example.test", "pw");
 
-            JObject licence = this.client.CreateLicense(new DownloadOptionFile { FileId = TrialFile });
-            JObject none = this.client.CreateLicense(new DownloadOptionFile { FileId = FreeFile, Name = "free.msi" });
+            JObject licence = this.client.CreateLicense(new DownloadOptionFile { FileId = TrialFile, Name = "trial.msi" });
 
-            Assert.Equal("Trial", (string)licence["LicenseType"]);
-            Assert.Null(none);
-            Assert.Contains(ServicesStandIn.Received("metrics"), m => (string)m["Type"] == "CreateLicenseFailed" && (string)m["Data"]["Id"] == FreeFile.ToString("n"));
+            Assert.Null(licence);
+            Assert.Contains(ServicesStandIn.Received("licenses"), l => (string)l["User"] == "ann@example.test" && (Guid)l["File"]["FileId"] == TrialFile);
+            Assert.Contains(ServicesStandIn.Received("metrics"), m => (string)m["Type"] == "CreateLicenseFailed" && (string)m["Data"]["Id"] == TrialFile.ToString("n"));
         }
 
         [Fact]
