@@ -3,7 +3,6 @@ using Telerik.WebSite.DataContracts;
 using Telerik.CommonInstaller.SystemWrappers;
 using System.Xml;
 using Telerik.CommonInstaller.SystemWrappers.Helpers;
-using Telerik.IO.FileSystem;
 using System.IO;
 
 namespace Telerik.CommonInstaller.Application.Helpers
