@@ -45,7 +45,7 @@ namespace Telerik.CommonInstaller.Tests.P020
         }
 
         [Fact]
-        public void TheInstallersInfoComesFromTheLatestConfigurationRelease()
+        public void TheInstallersInfoComesFromTheConfigurationRelease()
         {
             Assert.Equal(1, ConfigurationInfoService.Instance.InstallersInfo.RetryCount);
         }
