@@ -1,5 +1,3 @@
-using System.Linq;
-using System.Threading;
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
@@ -12,7 +10,8 @@ using Xunit;
 namespace Telerik.CommonInstaller.Tests.P024
 {
     // The consent collector the programs hand to the downloads service, with the user's country from
-    // the profile service at the stand-in.
+    // the profile service at the stand-in (a user in the EU: tests/P015/ConsentTests, through the main
+    // window's collector on this one).
     [Collection(ServicesStandIn.Collection)]
     public class PrivacyAgreementConsentCollectorTests
     {
@@ -21,22 +20,8 @@ namespace Telerik.CommonInstaller.Tests.P024
         public PrivacyAgreementConsentCollectorTests()
         {
             ServicesStandIn.Write("users.json",
-                "[{\"Email\":\"eva@example.test\",\"Password\":\"pw\",\"Country\":14},{\"Email\":\"joe@example.test\",\"Password\":\"pw\",\"Country\":12}]");
+                "[{\"Email\":\"joe@example.test\",\"Password\":\"pw\",\"Country\":12}]");
             this.client = ServicesStandIn.RuntimeServiceClient;
-        }
-
-        [Fact]
-        public void AUserInTheEuIsAskedAndTheAnswerIsTheConsentAndIsTracked()
-        {
-            var dialog = new AnsweringDialog(false);
-            var collector = this.CreateCollector(dialog);
-            int metricsBefore = ServicesStandIn.Received("metrics").Length;
-
-            collector.CollectConsent(this.SignIn("eva@example.test"));
-
-            Assert.Equal(1, dialog.Shown);
-            Assert.False(collector.ConsentProvided);
-            Assert.Contains(WaitForMetrics(metricsBefore), m => m.ToString().Contains("PrivacyAgreementConsentCollected"));
         }
 
         [Fact]
@@ -51,16 +36,6 @@ namespace Telerik.CommonInstaller.Tests.P024
             Assert.True(collector.ConsentProvided);
         }
 
-        private static Newtonsoft.Json.Linq.JObject[] WaitForMetrics(int before)
-        {
-            for (int i = 0; i < 50 && ServicesStandIn.Received("metrics").Length == before; i++)
-            {
-                Thread.Sleep(100);
-            }
-
-            return ServicesStandIn.Received("metrics").Skip(before).ToArray();
-        }
-
         private PrivacyAgreementConsentCollector CreateCollector(IPrivacyAgreementDialogService dialog)
         {
             return new PrivacyAgreementConsentCollector(dialog, new UserInfoService(), this.client, new HandledErrorMetricsReporter(this.client));
@@ -72,7 +47,7 @@ namespace Telerik.CommonInstaller.Tests.P024
             return this.client.DownloadsService.GetUserAccessToken();
         }
 
-        private sealed class AnsweringDialog : IPrivacyAgreementDialogService, IView
+        internal sealed class AnsweringDialog : IPrivacyAgreementDialogService, IView
         {
             private readonly bool accept;
 
