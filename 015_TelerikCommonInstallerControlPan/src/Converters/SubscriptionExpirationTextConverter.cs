@@ -22,7 +22,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
             string expDate = subscription.ExpirationDate.ToString(ExpirateDateFormatString, CultureInfo.InvariantCulture);
 
             // HasFlag is called on the group, so this tests whether the subscription's status lies
-            // within Expired12Month. Because it is checked first, a status inside both groups
+            // within Expired. Because it is checked first, a status inside both groups
             // reads as expired.
             if (Application.DataModel.ExpirationStatus.Expired.HasFlag(subscription.ExpirationStatus))
             {
