@@ -7,6 +7,7 @@ using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.ControlPanel.Helpers;
 using Telerik.CommonInstaller.ControlPanel.Navigation;
 using Telerik.CommonInstaller.ControlPanel.ViewModels;
+using Telerik.CommonInstaller.DataAccess.Config;
 using Telerik.CommonInstaller.Tests.Services;
 using Xunit;
 
@@ -62,6 +63,8 @@ namespace Telerik.CommonInstaller.Tests.P015
         [Fact]
         public void InstallAllOfOneLicenceQueuesTheInstallsOfThatLicenceOnly()
         {
+            // The repository resolves this page (its dispatcher constructor) when the settings name its workflow.
+            Assert.Equal("PerLicenseInstallMassActions", new InstallerWorkflowDetector().GetABTestWorkflow());
             var page = new ProductsPageWithPerLicenseInstallMassActionsViewModel(null, ServicesStandIn.RuntimeServiceClient);
             page.Reinitialize(ControlPanelServices.LoadProducts());
 

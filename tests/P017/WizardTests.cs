@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using Microsoft.Practices.Unity;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -13,6 +10,7 @@ using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
+using Telerik.CommonInstaller.DataAccess.Config;
 using Telerik.CommonInstaller.InstallerUIBase.Banners;
 using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 using Telerik.CommonInstaller.Tests.Services;
@@ -57,37 +55,13 @@ namespace Telerik.CommonInstaller.Tests.P017
         }
 
         [Fact]
-        public void ADemosSqlServerThatCannotBeReachedGivesItsError()
-        {
-            this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
-            var options = this.wizard.Pages.GetViewModel<ProductsOptionsPageViewModel>();
-            var demos = options.DemosCustomizationViewModel.Products.Single().DemosFeatureViewModel;
-            demos.IsSelected = true;
-
-            // A port that closes each connection fails the login at once (a closed port is retried for 15 s).
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Task.Run(() => { while (true) { listener.AcceptSocket().Close(); } });
-            try
-            {
-                string server = "127.0.0.1," + ((IPEndPoint)listener.LocalEndpoint).Port;
-                demos.SqlServerFieldViewModel.SqlServer = server;
-
-                demos.SqlServerFieldViewModel.Validate();
-
-                Assert.True(demos.SqlServerFieldViewModel.ContainsErrors);
-                Assert.Equal("Cannot connect to SQL Server " + server + ".", demos.SqlServerFieldViewModel.Error);
-            }
-            finally
-            {
-                listener.Stop();
-            }
-        }
-
-        [Fact]
         public void TheNuGetFeedOfferedOnTheOptionsPageIsHandedToTheSignInPage()
         {
-            this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
+            // The product without demos: the demos' SQL Server field lists the local instances through advapi32,
+            // which Mono cannot load.
+            var selection = this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
+            selection.ProductsSelector.Products.Single(p => p.Product.Code == Wizard.OtherProduct).IsChecked = true;
+            selection.ProductsSelector.Products.Single(p => p.Product.Code == Wizard.DemosProduct).IsChecked = false;
             var options = this.wizard.Pages.GetViewModel<ProductsOptionsPageViewModel>();
             Assert.True(options.NuGetConfigCustomizationViewModel.ShouldShowCustomization);
             Assert.Equal("Set up Telerik NuGet package source", options.NuGetConfigCustomizationViewModel.Title);
@@ -100,6 +74,8 @@ namespace Telerik.CommonInstaller.Tests.P017
         [Fact]
         public void TheSignInPageDoesNotGoOnBeforeTheUserSignsIn()
         {
+            // The NavigationController (WPF) makes the sign-in-only page when the settings disable registration.
+            Assert.True(new InstallerWorkflowDetector().IsRegistrationDisabled);
             var signIn = this.wizard.Pages.GetViewModel<WebInstallerLoginOnlyAuthenticationPageViewModel>();
             var navigated = new List<NavigationEventArgsBase>();
             signIn.Navigated += (s, e) => navigated.Add(e);

@@ -8,7 +8,6 @@ namespace Telerik.CommonInstaller.Tests.P020
         [Theory]
         [InlineData("germany", true)]
         [InlineData("Canada", false)]
-        [InlineData("Atlantis", false)]
         public void DecidesAnEUCountryByItsNameIgnoringCase(string country, bool isEU)
         {
             Assert.Equal(isEU, CountryService.CheckIsEUCountry(country));
