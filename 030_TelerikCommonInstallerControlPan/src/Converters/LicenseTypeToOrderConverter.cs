@@ -65,7 +65,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
             // Trial ones.
             switch (license)
             {
-                case LicenseType.Purchased:
+                case LicenseType.Purchase:
                     return 0;
 
                 case LicenseType.Trial:

@@ -30,7 +30,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
             }
             else if (action is ProductInstallAction)
             {
-                if (category == ProductCategory.TrialVersions)
+                if (category == ProductCategory.Trial)
                 {
                     return "try now";
                 }

@@ -24,9 +24,9 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
         {
             switch (category)
             {
-                case ProductCategory.Purchased:
+                case ProductCategory.Purchase:
                     return 0;
-                case ProductCategory.TrialVersions:
+                case ProductCategory.Trial:
                     return 1;
             }
             throw new InvalidOperationException(string.Format("Value {0} did not match any ProductCategory.", category));

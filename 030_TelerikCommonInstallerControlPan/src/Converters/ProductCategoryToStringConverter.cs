@@ -24,9 +24,9 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
         {
             switch (category)
             {
-                case ProductCategory.Purchased:
+                case ProductCategory.Purchase:
                     return "Purchased";
-                case ProductCategory.TrialVersions:
+                case ProductCategory.Trial:
                     return "Trials";
             }
             throw new InvalidOperationException(string.Format("Value {0} did not match any ProductCategory.", category));

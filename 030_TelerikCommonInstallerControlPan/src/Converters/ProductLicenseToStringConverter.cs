@@ -62,7 +62,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Converters
             // "Trials", in the plural, while Purchased shows as "Purchased".
             switch (license)
             {
-                case LicenseType.Purchased:
+                case LicenseType.Purchase:
                     return "Purchased";
 
                 case LicenseType.Trial:

@@ -8,7 +8,7 @@
             public static void DispatcherInvoke(this Action action, Action callback)
             {
                 action.BeginInvoke(
-                    result => Application.Current.Dispatcher.Invoke(
+                    result => System.Windows.Application.Current.Dispatcher.Invoke(
                         new Action(
                             () =>
                             {

@@ -34,7 +34,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.ViewModels
         private IList<Subscription> GetSubscriptions()
         {
             var result = new List<Subscription>();
-            var checker = new SubscriptionNotificationsChecker();
+            var checker = new SubscriptionNotificationsChecker(SubscriptionConstants.DefaultOffset);
             var subscriptions = checker.GetSubscriptions();
             foreach (var subscription in subscriptions)
             {
