@@ -3,8 +3,6 @@
  */
 using System;
 
-using ProductVersionService.Service;
-using Telerik.CommonInstaller.SystemWrappers;
 
 namespace Telerik.CommonInstaller.ProductVersionService
 {
