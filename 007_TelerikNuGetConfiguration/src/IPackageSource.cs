@@ -11,7 +11,7 @@ namespace Telerik.NuGet.Configuration
 
         bool AreCredentialsSaved { get; }
 
-        PackageSourceCredential Credentials { get; }
+        global::NuGet.Configuration.PackageSourceCredential Credentials { get; }
 
         void AddCredentials(string username, string password, bool storePasswordInClearText);
     }

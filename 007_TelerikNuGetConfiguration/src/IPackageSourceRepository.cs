@@ -18,6 +18,6 @@ namespace Telerik.NuGet.Configuration
 
         void RemoveMatchingPackageSources(string source);
 
-        PackageSourceCredential GetPackageSourceCredential(string source);
+        global::NuGet.Configuration.PackageSourceCredential GetPackageSourceCredential(string source);
     }
 }

@@ -21,12 +21,12 @@ namespace Telerik.NuGet.Configuration
         {
             this.source = new global::NuGet.Configuration.PackageSource(source, name);
 
-            Source.Credentials = PackageSourceCredential.FromUserInput(name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
+            Source.Credentials = global::NuGet.Configuration.PackageSourceCredential.FromUserInput(name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
         }
 
         public global::NuGet.Configuration.PackageSource Source { get { return source; } }
         
-        public PackageSourceCredential Credentials { get { return Source.Credentials; } }
+        public global::NuGet.Configuration.PackageSourceCredential Credentials { get { return Source.Credentials; } }
         
         public Uri SourceUri { get { return Source.SourceUri; } }
         
@@ -36,7 +36,7 @@ namespace Telerik.NuGet.Configuration
 
         public void AddCredentials(string username, string password, bool storePasswordInClearText)
         {
-            Source.Credentials = PackageSourceCredential.FromUserInput(Source.Name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
+            Source.Credentials = global::NuGet.Configuration.PackageSourceCredential.FromUserInput(Source.Name, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
         }
 
         public bool Equals(PackageSource other)

@@ -7,7 +7,7 @@ namespace Telerik.NuGet.Configuration
     {
       // FromUserInput takes the password as typed; the clear-text flag decides whether the NuGet
       // credential treats it as clear or stored form.
-      this.credentials = global::NuGet.Configuration.PackageSourceCredential.FromUserInput(source, username, password, storePasswordInClearText);
+      this.credentials = global::NuGet.Configuration.PackageSourceCredential.FromUserInput(source, username, password, storePasswordInClearText, validAuthenticationTypesText: null);
   }
     public global::NuGet.Configuration.PackageSourceCredential Credentials
     {

@@ -86,7 +86,7 @@ namespace Telerik.NuGet.Configuration
             RemoveMatchingPackageSources(targetSource, UriComponents.HttpRequestUrl);
         }
 
-        public PackageSourceCredential GetPackageSourceCredential(string source)
+        public global::NuGet.Configuration.PackageSourceCredential GetPackageSourceCredential(string source)
         {
             var packageSource = this
                 .packageSourceProvider
