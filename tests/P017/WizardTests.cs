@@ -55,13 +55,35 @@ namespace Telerik.CommonInstaller.Tests.P017
         }
 
         [Fact]
+        public void TheDemosSqlServerFieldListsTheLocalInstances()
+        {
+            // The registry's instance names, which 018's RegistryHelper reads through advapi32 (stubs/advapi32).
+            const string instances = @"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL";
+            using (var key = Registry.LocalMachine.CreateSubKey(instances))
+            {
+                key.SetValue("MSSQLSERVER", "MSSQL15.MSSQLSERVER");
+                key.SetValue("SQLEXPRESS", "MSSQL15.SQLEXPRESS");
+            }
+
+            try
+            {
+                this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
+                var options = this.wizard.Pages.GetViewModel<ProductsOptionsPageViewModel>();
+                var sqlServer = options.DemosCustomizationViewModel.Products.Single().DemosFeatureViewModel.SqlServerFieldViewModel;
+
+                Assert.Equal(new[] { "(local)", @"(local)\SQLEXPRESS" }, sqlServer.LocalInstances.OrderBy(i => i));
+                Assert.Equal(sqlServer.LocalInstances.First(), sqlServer.SqlServer);
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(instances);
+            }
+        }
+
+        [Fact]
         public void TheNuGetFeedOfferedOnTheOptionsPageIsHandedToTheSignInPage()
         {
-            // The product without demos: the demos' SQL Server field lists the local instances through advapi32,
-            // which Mono cannot load.
-            var selection = this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
-            selection.ProductsSelector.Products.Single(p => p.Product.Code == Wizard.OtherProduct).IsChecked = true;
-            selection.ProductsSelector.Products.Single(p => p.Product.Code == Wizard.DemosProduct).IsChecked = false;
+            this.wizard.Pages.GetViewModel<WebInstallerProductSelectionViewModel>();
             var options = this.wizard.Pages.GetViewModel<ProductsOptionsPageViewModel>();
             Assert.True(options.NuGetConfigCustomizationViewModel.ShouldShowCustomization);
             Assert.Equal("Set up Telerik NuGet package source", options.NuGetConfigCustomizationViewModel.Title);
