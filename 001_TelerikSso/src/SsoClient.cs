@@ -318,10 +318,11 @@ namespace Telerik.Sso
                 break;
             }
 
+            HttpListener startedListener = this.httpListener;
             Task.Run(async () =>
             {
                 await Task.Delay(this.httpListenerTimeout);
-                this.httpListener.Abort();
+                startedListener.Abort();
             });
             return port;
         }
@@ -331,7 +332,12 @@ namespace Telerik.Sso
             using (HttpListener httpListener = new HttpListener())
             {
                 this.StartHttpListener(httpListener, port);
-                HttpListenerContext context = await httpListener.GetContextAsync();
+                Task<HttpListenerContext> contextTask = httpListener.GetContextAsync();
+                if (await Task.WhenAny(contextTask, Task.Delay(this.httpListenerTimeout)) != contextTask)
+                {
+                    throw new TimeoutException("Authorization response was not received in time.");
+                }
+                HttpListenerContext context = await contextTask;
                 return context.Request.QueryString;
             }
         }
@@ -426,10 +432,13 @@ namespace Telerik.Sso
         private async Task<AccessToken> GetAccessTokenAsync(string authorizationCode, string provider)
         {
             string requestUrl = this.GetTokenRequestUrl(authorizationCode, provider);
-            var client = new HttpClient();
-            var response = await client.PostAsync(requestUrl, null);
-            var responseAsText = await response.Content.ReadAsStringAsync();
-            return this.serializationService.Deserialize<AccessToken>(responseAsText);
+            using (var client = new HttpClient())
+            using (var response = await client.PostAsync(requestUrl, null))
+            {
+                response.EnsureSuccessStatusCode();
+                var responseAsText = await response.Content.ReadAsStringAsync();
+                return this.serializationService.Deserialize<AccessToken>(responseAsText);
+            }
         }
 
 
