@@ -62,7 +62,7 @@ AND		sp2.name = 'sysadmin'";
         private const string DatabaseVersionCommand = @"
 SELECT TOP 1 [Version]
 FROM [{0}].[dbo].[Version]
-ORDER BY [VersionID]";
+ORDER BY [VersionID] DESC";
 
         public static bool CheckDatabaseExists(string databaseName, string connectionString)
         {
