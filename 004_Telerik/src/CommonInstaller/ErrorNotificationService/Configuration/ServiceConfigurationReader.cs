@@ -39,7 +39,7 @@ namespace Telerik.CommonInstaller.ErrorNotificationService.Configuration
 
         /// <summary>
         /// OpenMappedExeConfiguration needs a file path, so the embedded resource is first written
-        /// to a new temporary file, which is not deleted afterwards.
+        /// to a new temporary file, which is deleted once the configuration has been opened.
         /// </summary>
         public System.Configuration.Configuration LoadConfiguration(string configurationResourceId)
         {
@@ -60,7 +60,14 @@ namespace Telerik.CommonInstaller.ErrorNotificationService.Configuration
             }
             var configFileMap = new ExeConfigurationFileMap { ExeConfigFilename = configFullPath };
 
-            return ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
+            try
+            {
+                return ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
+            }
+            finally
+            {
+                File.Delete(configFullPath);
+            }
         }
 
         #endregion
