@@ -163,6 +163,7 @@ namespace Telerik.REST.Client
             }
 
             options.RequestBodyArray = string.IsNullOrEmpty(options.RequestBody) ? Array.Empty<Byte>() : UTF8.GetBytes(options.RequestBody);
+            options.RequestBodyArchived = false;
 
             Func<HttpWebRequest, HttpWebResponse, string, string> action = (request, response, responseBody) =>
             {
@@ -199,7 +200,10 @@ namespace Telerik.REST.Client
                     {
                         await this.RefreshAccessTokenAsync(token);
 
-                        response = await this.ExecuteCoreAsync(method, requestUri, requestBody, token.Token, shouldArchiveRequestBody);
+                        using (HttpResponseMessage retryResponse = await this.ExecuteCoreAsync(method, requestUri, requestBody, token.Token, shouldArchiveRequestBody))
+                        {
+                            return await retryResponse.Content.ReadAsStringAsync();
+                        }
                     }
 
                     return await response.Content.ReadAsStringAsync();
@@ -239,7 +243,7 @@ namespace Telerik.REST.Client
                             requestMessage.Content = new ByteArrayContent(requestBody);
                         }
 
-                        if (method == HttpMethod.Post)
+                        if (method == HttpMethod.Post || method == HttpMethod.Put || method == new HttpMethod("PATCH"))
                         {
                             requestMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                         }
@@ -323,6 +327,7 @@ namespace Telerik.REST.Client
                     httpClient.DefaultRequestHeaders.ExpectContinue = false;
 
                     HttpResponseMessage responseMessage = await httpClient.SendAsync(requestMessage);
+                    responseMessage.EnsureSuccessStatusCode();
                     string contents = await responseMessage.Content.ReadAsStringAsync();
 
                     return JsonConvert.DeserializeObject<AccessToken>(contents);
