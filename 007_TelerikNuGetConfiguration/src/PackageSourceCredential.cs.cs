@@ -27,9 +27,9 @@ namespace Telerik.NuGet.Configuration
     {
       get
       {
-        // Same value as Password; both read the wrapped credential's Password, so neither is ever
-        // decoded here.
-        return this.Credentials.Password;
+        // The password as stored by the wrapped credential; Password returns the usable value,
+        // which differs when the stored form is not clear text.
+        return this.Credentials.PasswordText;
       }
     }
     public bool IsPasswordClearText
