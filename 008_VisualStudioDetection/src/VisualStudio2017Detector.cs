@@ -14,6 +14,11 @@ namespace VisualStudioDetection
         /// </summary>
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 
+        /// <summary>
+        /// HRESULT returned when the current process does not belong to any installation.
+        /// </summary>
+        private const int E_NOTFOUND = unchecked((int)0x80070490);
+
         private const string SkuDelimiterSymbol = ".";
         private const string PreviewString = "preview";
 
@@ -62,7 +67,15 @@ namespace VisualStudioDetection
                 return null;
             }
 
-            var instance = setupConfig.GetInstanceForCurrentProcess();
+            ISetupInstance instance;
+            try
+            {
+                instance = setupConfig.GetInstanceForCurrentProcess();
+            }
+            catch (COMException e) when (e.ErrorCode == E_NOTFOUND)
+            {
+                instance = null;
+            }
             return GetVisualStudioInfo(instance);
         }
 
