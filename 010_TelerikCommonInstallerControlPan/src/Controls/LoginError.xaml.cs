@@ -32,6 +32,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls
 			if (this.tickCount == 2)
 			{
 				this.Visibility = System.Windows.Visibility.Visible;
+				this.timer.Stop();
 			}
 		}
 
@@ -41,6 +42,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls
 			{
 				this.Visibility = System.Windows.Visibility.Collapsed;
 				this.timer.Interval = new TimeSpan(0, 0, 0, 0, 500);
+				this.tickCount = 0;
+				this.timer.Tick -= this.OnTimerTick;
 				this.timer.Tick += this.OnTimerTick;
 				this.timer.Start();
 			}
