@@ -130,7 +130,10 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls
 
         private void OnModalAnimationReversedCompleted(Object sender, EventArgs args)
         {
-            this.Visibility = Visibility.Collapsed;
+            if (this.ControlVisibility != Visibility.Visible)
+            {
+                this.Visibility = Visibility.Collapsed;
+            }
         }
     }
 }
