@@ -160,7 +160,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
                 var offset = mouseXCoord;
                 rotationY.Angle = -(offset / rotationStepY);
 
-                var rotationChange = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Height, mouseYCoord, (float)((ApproxRectSize.Height / 2) / MaxRotationAngleX));
+                var rotationChange = CalculateRotationAngleOnMouseOver((float)ActualHeight, mouseYCoord, (float)((ApproxRectSize.Height / 2) / MaxRotationAngleX));
                 rotationX.Angle = offset * (rotationChange / rectXCoord);
             }
             else if (mouseXCoord > rectXCoord + ApproxRectSize.Width)
@@ -168,7 +168,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
                 var offset = (float)ActualWidth - mouseXCoord;
                 rotationY.Angle = offset / rotationStepY;
 
-                var rotationChange = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Height, mouseYCoord, (float)((ApproxRectSize.Height / 2) / MaxRotationAngleX));
+                var rotationChange = CalculateRotationAngleOnMouseOver((float)ActualHeight, mouseYCoord, (float)((ApproxRectSize.Height / 2) / MaxRotationAngleX));
                 rotationX.Angle = offset * (rotationChange / rectXCoord);
             }
 
@@ -177,7 +177,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
                 var offset = mouseYCoord;
                 rotationX.Angle = -(offset / rotationStepX);
 
-                var rotationChange = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Width, mouseXCoord, (float)((ApproxRectSize.Width / 2) / MaxRotationAngleY));
+                var rotationChange = CalculateRotationAngleOnMouseOver((float)ActualWidth, mouseXCoord, (float)((ApproxRectSize.Width / 2) / MaxRotationAngleY));
                 rotationY.Angle = offset * (rotationChange / rectYCoord);
             }
             else if (mouseYCoord > rectYCoord + ApproxRectSize.Height)
@@ -185,7 +185,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
                 var offset = (float)ActualHeight - mouseYCoord;
                 rotationX.Angle = offset / rotationStepX;
 
-                var rotationChange = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Width, mouseXCoord, (float)((ApproxRectSize.Width / 2) / MaxRotationAngleY));
+                var rotationChange = CalculateRotationAngleOnMouseOver((float)ActualWidth, mouseXCoord, (float)((ApproxRectSize.Width / 2) / MaxRotationAngleY));
                 rotationY.Angle = offset * (rotationChange / rectYCoord);
             }
         }
@@ -201,8 +201,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
             var mouseXCoord = (float)Mouse.GetPosition(this).X;
             var mouseYCoord = (float)Mouse.GetPosition(this).Y;
 
-            rotationX.Angle = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Height, mouseYCoord, rotationStepX);
-            rotationY.Angle = CalculateRotationAngleOnMouseOver((float)ApproxRectSize.Width, mouseXCoord, rotationStepY);
+            rotationX.Angle = CalculateRotationAngleOnMouseOver((float)ActualHeight, mouseYCoord, rotationStepX);
+            rotationY.Angle = CalculateRotationAngleOnMouseOver((float)ActualWidth, mouseXCoord, rotationStepY);
         }
 
         /// <summary>
