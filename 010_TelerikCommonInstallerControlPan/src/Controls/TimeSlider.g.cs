@@ -42,13 +42,13 @@ namespace Telerik.CommonInstaller.ControlPanel.Styles2.Controls {
         {
             if (textBlock1 != null && textBlock2 != null && textBlock3 != null)
             {
-                if (Value < (Maximum - Minimum) / 3)
+                if (Value < Minimum + (Maximum - Minimum) / 3)
                 {
                     textBlock1.Opacity = 1;
                     textBlock2.Opacity = 0.5;
                     textBlock3.Opacity = 0.5;
                 }
-                else if (Value > (Maximum - Minimum) / 3 && Value < Maximum - (Maximum - Minimum) / 3)
+                else if (Value >= Minimum + (Maximum - Minimum) / 3 && Value < Maximum - (Maximum - Minimum) / 3)
                 {
                     textBlock1.Opacity = 0.5;
                     textBlock2.Opacity = 1;
