@@ -74,15 +74,24 @@ namespace Telerik.CommonInstaller.Eqatec
         {
             if (this.TrackingEnabled && this.CheckMonitorStatusUnknown())
             {
-                AutoResetEvent autoReset = new AutoResetEvent(false);
-
-                this.ConnectivityChanged += (object o, ConnectivityStatusChangedEventArgs e) =>
+                using (AutoResetEvent autoReset = new AutoResetEvent(false))
                 {
-                    autoReset.Set();
-                };
+                    System.EventHandler<ConnectivityStatusChangedEventArgs> handler = (object o, ConnectivityStatusChangedEventArgs e) =>
+                    {
+                        autoReset.Set();
+                    };
 
-                this.monitor.ForceSync();
-                autoReset.WaitOne(TimeoutMilliseconds);
+                    this.ConnectivityChanged += handler;
+                    try
+                    {
+                        this.monitor.ForceSync();
+                        autoReset.WaitOne(TimeoutMilliseconds);
+                    }
+                    finally
+                    {
+                        this.ConnectivityChanged -= handler;
+                    }
+                }
             }
 
             this.monitor.Stop();
