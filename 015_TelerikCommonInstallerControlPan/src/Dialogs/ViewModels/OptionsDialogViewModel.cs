@@ -525,6 +525,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels
         private void NoButtonClicked(object param)
         {
             this.DeleteCacheButtonVisible = true;
+            this.DeleteCacheConfirmVisible = false;
         }
 
         /// <summary>
@@ -535,6 +536,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels
         {
             this.DeleteCacheButtonVisible = true;
             this.DeleteCacheButtonEnabled = this.deleteCacheErrorVisible;
+            this.DeleteCacheErrorVisible = false;
         }
 
         private void LoadCurrentSettings()
