@@ -148,7 +148,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             get
             {
                 // Reads false whenever the hash is remembered, even if the stored flag is true;
-                // Proceed saves this masked value, so a remembered-hash sign-in stores false.
+                // Proceed saves the unmasked field, so the stored choice is kept.
                 return this.shouldSetUpNuGetFeed && !this.isHashRemembered;
             }
 
@@ -289,7 +289,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
                 // Saved right after the background login starts rather than after it completes, so
                 // the choice is stored even when the credentials are rejected.
-                this.settingsRepository.SaveShouldSetupNuGetFeedSetting(this.ShouldSetUpNuGetFeed);
+                this.settingsRepository.SaveShouldSetupNuGetFeedSetting(this.shouldSetUpNuGetFeed);
             }
             else
             {
