@@ -285,9 +285,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                     return;
                 }
                 this.blockingIssuesShortDescription = value;
-                // Raises "BlockingIssuesShortText", not this property's own name, so a binding to
-                // BlockingIssuesShortDescription is not told when the value changes.
-                this.RaisePropertyChanged("BlockingIssuesShortText");
+                this.RaisePropertyChanged("BlockingIssuesShortDescription");
             }
         }
 
@@ -646,9 +644,13 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
             if (preReleaseVersion != null)
             {
                 // Only the first visible pre-release version with an install action supplies
-                // InstallBetaAction. It is not reset to null when no such version is found.
+                // InstallBetaAction. It is reset to null when no such version is found.
                 this.InstallBetaAction = preReleaseVersion.Actions
                                     .First(a => a.Action is ProductInstallAction);
+            }
+            else
+            {
+                this.InstallBetaAction = null;
             }
 
             // The beta offer is shown only for installed products. It is also kept when the user
