@@ -18,10 +18,10 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
     internal class ControlPanelLauncher
     {
         /// <summary>
-        /// Compared with Win32Exception.ErrorCode to tell a refused elevation apart from other
+        /// Compared with Win32Exception.NativeErrorCode to tell a refused elevation apart from other
         /// start failures.
         /// </summary>
-        private const int ERROR_CANCELLED = -2147467259;
+        private const int ERROR_CANCELLED = 1223;
         private const string ControlPanelExecutable = "ProgressControlPanel.exe";
         private const string ControlPanelUpgradeCode = "72d919ce-a3dd-4df2-9b5b-cf94abd247ee";
 
@@ -37,8 +37,10 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
 
             try
             {
-                var process = new Process{ StartInfo = { FileName = controlPanelFilePath } };
-                process.Start();
+                using (var process = new Process{ StartInfo = { FileName = controlPanelFilePath } })
+                {
+                    process.Start();
+                }
                 var payload = PayloadFactory.GetControlPanelLaunchedPayload();
                 // Reached only after Start returns without throwing, so only real launches are
                 // counted; the call is not awaited.
@@ -62,7 +64,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
         private static bool IsElevationRefusedException(Exception e)
         {
             var win32Exception = e as Win32Exception;
-            return win32Exception != null && win32Exception.ErrorCode == ERROR_CANCELLED;
+            return win32Exception != null && win32Exception.NativeErrorCode == ERROR_CANCELLED;
         }
 
         private static string GetApplicationFilePath()
