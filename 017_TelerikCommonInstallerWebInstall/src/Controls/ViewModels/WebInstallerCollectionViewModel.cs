@@ -168,11 +168,11 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         private bool CheckAreAllProductsSelectedAndNotInstalled()
         {
             // Compares the count of uninstalled, checked-by-default products with the total count.
-            // For example, with 3 products of which 2 qualify, 2 != 3 gives true.
+            // For example, with 3 products of which 2 qualify, 2 == 3 gives false.
             return this.Products
                 .Where((p) => !this.ProductIsInstalled(p))
                 .Where((p) => p.Product.IsCheckedByDefault)
-                .Count() != this.Products.Count;
+                .Count() == this.Products.Count;
         }
 
         private void UpdateProductsReadOnlyState()
