@@ -65,6 +65,7 @@ namespace Telerik.CommonInstaller.WebInstaller
                 {
                     // Subscribed on a non-null value and removed on null. The handler is static,
                     // so the command itself is never captured in the subscription.
+                    browser.Navigating -= Navigating;
                     browser.Navigating += Navigating;
                 }
                 else
