@@ -152,7 +152,7 @@ namespace Telerik.CommonInstaller.Application.Actions
 		/// <exception cref="ActionStateException">Thrown if the current state of the action does not allow action cancel.</exception>
 		public virtual void Cancel()
 		{
-			if (Initialized)
+			if (Initialized && !HasNoOperations)
 			{
 				if (ActionState == ActionState.NotStarted || ActionState == ActionState.InProgress)
 				{
