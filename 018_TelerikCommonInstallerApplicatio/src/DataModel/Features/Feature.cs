@@ -27,7 +27,7 @@ namespace Telerik.CommonInstaller.Application.DataModel.Features
             this.IsOptional = featureInfo.IsOptional;
             this.Parent = parent;
             this.Features = featureInfo.FeatureInfos != null
-                                ? featureInfo.FeatureInfos.Select(f => new Feature(f, productCode, this)).ToArray()
+                                ? featureInfo.FeatureInfos.Select(f => new Feature(f, productCode, installationStateDetector, this)).ToArray()
                                 : new Feature[] { };
             this.productCode = productCode;
             this.featureCondition = featureInfo.Condition != null ? featureInfo.Condition.ConvertToFeatureCondition() : null;
