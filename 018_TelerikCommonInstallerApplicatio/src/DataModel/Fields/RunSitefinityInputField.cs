@@ -68,9 +68,15 @@ namespace Telerik.CommonInstaller.Application.DataModel.Fields
         {
             var fieldInfo = (RunSitefinityInputFieldInfo)this.FieldInfo;
             // Name fills {0} and HashedKey fills {1}. For example, a format "-u {0} -k {1}" with
-            // name "user" and key "abc" gives "-u user -k abc". CurrentUserCredential is read
-            // without a null test, so callers rely on AreCredentialsInitialized being true first.
-            string argument = string.Format(fieldInfo.SitefinityParametersFormatString, authenticationService.CurrentUserCredential.Name, authenticationService.CurrentUserCredential.HashedKey);
+            // name "user" and key "abc" gives "-u user -k abc". When no user is signed in,
+            // CurrentUserCredential is null and null is returned.
+            var credential = authenticationService.CurrentUserCredential;
+            if (credential == null)
+            {
+                return null;
+            }
+
+            string argument = string.Format(fieldInfo.SitefinityParametersFormatString, credential.Name, credential.HashedKey);
 
             return argument;
         }
