@@ -278,6 +278,7 @@ namespace Telerik.CommonInstaller.Application.DataModel
         {
             installationState = null;
             hasBlockingIssues = null;
+            blockingIssuesShortDescription = null;
             visibleFeatureSet = null;
             EnsureInitialized();
         }
