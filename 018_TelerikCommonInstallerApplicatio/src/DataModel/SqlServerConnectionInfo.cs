@@ -70,7 +70,9 @@ namespace Telerik.CommonInstaller.Application.DataModel
                 SqlServer = this.SqlServer,
                 SqlServerAuthenticationLoginId = this.SqlServerAuthenticationLoginId,
                 SqlServerAuthenticationPassword = this.SqlServerAuthenticationPassword,
-                AuthenticationMode = this.AuthenticationMode
+                AuthenticationMode = this.AuthenticationMode,
+                serverFound = this.serverFound,
+                serverStatusOk = this.serverStatusOk
             };
         }
     }
