@@ -18,6 +18,8 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
         private readonly DownloadSpeedMeterWebClient webClient;
 
+        private string tempFilePath;
+
         public DownloadSpeedChecker()
         {
             this.webClient = new DownloadSpeedMeterWebClient();
@@ -47,6 +49,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
             string speedTestFileLocation = RackspaceDownloadSpeedTestFile;
 
             string tempFile = Path.GetTempFileName();
+            this.tempFilePath = tempFile;
             this.webClient.DownloadFileAsync(new Uri(speedTestFileLocation), tempFile);
 
             // A delegate running on a pool thread cancels the download after 30000 ms, so a slow
@@ -70,6 +73,17 @@ namespace Telerik.CommonInstaller.Application.Helpers
         {
             this.AverageDownloadSpeed = e.AverageDownloadSpeed;
             this.DownloadSpeedCheckFinished = true;
+
+            try
+            {
+                if (this.tempFilePath != null)
+                {
+                    File.Delete(this.tempFilePath);
+                }
+            }
+            catch (IOException)
+            {
+            }
 
             if (this.DownloadSpeedCheckReady != null)
             {
