@@ -7,7 +7,7 @@ namespace Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector
 {
     public class RelatedProductsInstallationsDetector : RelatedInstallationsDetector
     {
-        public virtual IList<RelatedInstaller> GetRelatedInstallations(IMsiInstallerInfo installer)
+        public override IList<RelatedInstaller> GetRelatedInstallations(IMsiInstallerInfo installer)
         {
             IList<RelatedInstaller> relatedToInstallerInstallations = InstallationDetectorHelper.GetRelatedInstallers(installer.UpgradeCode)
                 .Select(i => new RelatedInstaller(i, installer.GetRelation(i)))
