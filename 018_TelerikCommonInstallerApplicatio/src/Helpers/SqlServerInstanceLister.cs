@@ -67,7 +67,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
             foreach (var instanceName in GetLocalInstances(false))
             {
-                var currentInstanceVersion = GetInstanceVersion(instancesRegistryKey.GetValue(instanceName) as string);
+                var currentInstanceVersion = GetInstanceVersion(platform, instancesRegistryKey.GetValue(instanceName) as string);
 
                 if (currentInstanceVersion == null || currentInstanceVersion < minimumVersion)
                 {
@@ -89,7 +89,12 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
         public static Version GetInstanceVersion(string instanceId)
         {
-            var registryKey = RegistryOperator.OpenRegistryKey(RegistryRoot.LocalMachine, RegistryPlatform.Platform64Bit, string.Format(InstanceSpecificRegistryKey, instanceId), false);
+            return GetInstanceVersion(RegistryPlatform.Platform64Bit, instanceId);
+        }
+
+        private static Version GetInstanceVersion(RegistryPlatform platform, string instanceId)
+        {
+            var registryKey = RegistryOperator.OpenRegistryKey(RegistryRoot.LocalMachine, platform, string.Format(InstanceSpecificRegistryKey, instanceId), false);
 
             if (registryKey == null)
             {
