@@ -43,6 +43,10 @@ namespace Telerik.CommonInstaller.Application.Helpers
             // Products are sorted by SelectionType ascending and only the first is examined, even
             // if later products also carry the feature.
             var firstProductWithProjectTemplates = productsWithProjectTemplatesPerGlobalFeature.OrderBy(x => x.SelectionType).FirstOrDefault();
+            if (firstProductWithProjectTemplates == null)
+            {
+                return null;
+            }
 
             VisibleFeature feature = firstProductWithProjectTemplates.VisibleFeatureSet.VisibleFeatures
                 .Where(f => f.IsInstalled)
