@@ -63,9 +63,15 @@ namespace Telerik.CommonInstaller.Application.Helpers
         private IVisualStudioInfo GetLatestVSInfo()
         {
             var allVsInstances = this.vsInfosRetriever.GetAllVSInfos().ToList();
-            allVsInstances.Sort((x, y) => y.InstallationVersion.CompareTo(x.InstallationVersion));
+            allVsInstances.Sort((x, y) => ParseVersion(y.InstallationVersion).CompareTo(ParseVersion(x.InstallationVersion)));
 
             return allVsInstances.FirstOrDefault();
+        }
+
+        private static System.Version ParseVersion(string version)
+        {
+            System.Version parsed;
+            return System.Version.TryParse(version, out parsed) ? parsed : new System.Version();
         }
     }
 }
