@@ -20,7 +20,7 @@ namespace Telerik.CommonInstaller.Application.Metrics
         {
             this.eqatecMetricsService = eqatecMetricsService;
             this.errorReportingService = errorReportingService;
-            this.flow = settings.Flow;
+            this.flow = settings.SpecificFlow;
 
             SafeExecute(() =>
             {
