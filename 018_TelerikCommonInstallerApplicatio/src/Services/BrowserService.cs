@@ -90,7 +90,7 @@ namespace Telerik.CommonInstaller.Application.Services
 			// Fall back to the classes root when the key is missing for the current user.
 			if (registryKey == null)
 			{
-				registryKey = registryOperator.OpenRegistryKey(RegistryRoot.HKEY_CLASSES_ROOT, RegistryPlatform.Implicit, defaultBrowserPathRegistryKeyPath, false);
+				registryKey = registryOperator.OpenRegistryKey(RegistryRoot.HKEY_CLASSES_ROOT, RegistryPlatform.Implicit, string.Format(@"{0}\shell\open\command", progId), false);
 			}
 
 			// Clean the browser start path from code left over.
