@@ -222,7 +222,7 @@ namespace Telerik.CommonInstaller.Application.UserSettings
 
         private void SetProxySettingsIfRequired()
         {
-            if (!Settings.Default.UseIESettings)
+            if (!Settings.Default.UseIESettings && Settings.Default.Port.HasValue)
             {
                 ProxyHelper.SetDefaultWebProxy(
                     Settings.Default.Proxy,
@@ -230,6 +230,11 @@ namespace Telerik.CommonInstaller.Application.UserSettings
                     Settings.Default.ProxyRequiresAuthentication,
                     Settings.Default.Username,
                     stringEncryptor.Decrypt(Settings.Default.Password, entropy));
+            }
+            else if (!Settings.Default.UseIESettings)
+            {
+                // No proxy port given: a direct connection, as the options dialog set it when saving.
+                System.Net.WebRequest.DefaultWebProxy = null;
             }
             else
             {
