@@ -205,7 +205,7 @@ namespace Telerik.CommonInstaller.Application.ControlPanel.DataModel
 
                 // For parallel installs, only a greater version causes a block, not any different
                 // install.
-                return installedVersions.Any(v=>v.GetRelation(this.ProductVersion) == ProductVersionRelation.GreaterThan);
+                return installedVersions.Any(v=>v.Version == this.ProductVersion.Version && v.GetRelation(this.ProductVersion) == ProductVersionRelation.GreaterThan);
             } 
             
             // For non-parallel installs, we need to just check if there is a newer version installed, no matter what.
