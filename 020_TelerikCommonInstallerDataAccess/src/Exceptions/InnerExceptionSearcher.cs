@@ -70,7 +70,8 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
 
         public static bool CheckIsSslTlsError(this Exception exception)
         {
-            if (GetInnerWebException(exception) != null && CheckIsSslTlsException(exception))
+            var webException = GetInnerWebException(exception);
+            if (webException != null && (CheckIsSslTlsException(webException) || CheckIsSslTlsException(exception)))
             {
                 return true;
             }
