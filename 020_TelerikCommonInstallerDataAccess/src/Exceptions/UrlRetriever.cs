@@ -112,7 +112,7 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
                     if (webException.Response != null && webException.Response.ResponseUri != null)
                         payload.Add("ResponseUri", webException.Response.ResponseUri);
                     if (webException.Response != null && webException.Response.ResponseUri != null && webException.Response.ResponseUri.AbsoluteUri != null)
-                        payload.Add("AbsoluteUri", webException.Response.ResponseUri);
+                        payload.Add("AbsoluteUri", webException.Response.ResponseUri.AbsoluteUri);
                     payload.Add("ExceptionMessage", exception.Message);
                     payload.Add("IsInnerMostException", exception.InnerException == null);
                     RuntimeServiceClient.Instance.ReportMetricsAsync("WebExceptionFound", payload);
