@@ -30,9 +30,12 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers
 
             try
             {
-                if (req.GetResponse() != null)
+                using (WebResponse response = req.GetResponse())
                 {
-                    return true;
+                    if (response != null)
+                    {
+                        return true;
+                    }
                 }
             }
             catch (WebException)
