@@ -280,6 +280,7 @@ public static class PayloadFactory
     {
         IDictionary<string, object> environmentPayload = MetricsHelper.GetEnvironmentData();
 
+        environmentPayload.Add("IsSourceAvailable", isSourceAvailable);
         environmentPayload.Add("AreCredentialsRemembered", areCredentialsRemembered);
 
         return environmentPayload;
