@@ -510,6 +510,7 @@ namespace Telerik.CommonInstaller.DataAccess
             {
                 connectivityIssuesRetryAttemptCount++;
                 this.ExecuteWebServiceCall(webServiceCall);
+                connectivityIssuesRetryAttemptCount = 0;
                 return;
             }
 
