@@ -37,7 +37,7 @@ namespace Telerik.CommonInstaller.DataModels.PostInstallerActions
         public override int GetHashCode()
         {
             int unique = 83;
-            return ((((((1 * unique + Id.GetHashCode()) * unique + Title.GetHashCode()) * unique + ProcessFileName.GetHashCode()) * unique + Directory.GetHashCode()) * unique + CreateNoWindow.GetHashCode()) * unique + UseShellExecute.GetHashCode()) * unique + WindowStyle.GetHashCode();
+            return ((((((1 * unique + (Id?.GetHashCode() ?? 0)) * unique + (Title?.GetHashCode() ?? 0)) * unique + (ProcessFileName?.GetHashCode() ?? 0)) * unique + (Directory?.GetHashCode() ?? 0)) * unique + CreateNoWindow.GetHashCode()) * unique + UseShellExecute.GetHashCode()) * unique + (WindowStyle?.GetHashCode() ?? 0);
         }
 
         public override bool Equals(object obj)
