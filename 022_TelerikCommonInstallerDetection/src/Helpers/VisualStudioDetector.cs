@@ -60,15 +60,22 @@ namespace Telerik.CommonInstaller.Detection.Helpers
         {
             var vsMajorVersionString = GetVSMajorVersionString(vsVersion);
 
-            // Instances are sorted by version string in descending string order before filtering,
+            // Instances are sorted by parsed version number in descending order before filtering,
             // so the result is the first instance with every package and the right major version,
             // or null if none matches.
             var matchingInstance = this.visualStudioInstances
-                .OrderByDescending(instance => instance.InstallationVersion)
+                .OrderByDescending(instance => ParseInstallationVersion(instance.InstallationVersion))
+                .ThenByDescending(instance => instance.InstallationVersion)
                 .Where(instance => CheckPackagesAreInstalled(instance, requiredPackages) && instance.InstallationVersion.StartsWith(vsMajorVersionString))
                 .FirstOrDefault();
 
             return matchingInstance?.InstallationPath;
+        }
+
+        private static Version ParseInstallationVersion(string installationVersion)
+        {
+            Version version;
+            return Version.TryParse(installationVersion, out version) ? version : new Version(0, 0);
         }
 
         private bool CheckPackagesAreInstalled(IVisualStudioInfo instance, IEnumerable<string> packages)
