@@ -411,10 +411,10 @@ namespace Telerik.CommonInstaller.Detection
                     return InstallationState.NotInstalled;
                 }
 
-                // The latest version must be strictly greater. For example, names "1.0.0" and
-                // "2.1.0" against minimum "2.1.0" give CompareTo 0 and so NotInstalled, while
-                // minimum "2.0.0" gives Installed.
-                if (version.CompareTo(minimumVersion) > 0)
+                // The latest version must be at least the minimum. For example, names "1.0.0" and
+                // "2.1.0" against minimum "2.1.0" give CompareTo 0 and so Installed, while
+                // minimum "2.2.0" gives NotInstalled.
+                if (version.CompareTo(minimumVersion) >= 0)
                 {
                     return InstallationState.Installed;
                 }
