@@ -62,7 +62,6 @@ namespace Telerik.CommonInstaller.Installation.Exe
                 throw new InvalidOperationException("Installation is already in progress!");
             }
 
-            this.installationRunning = true;
             var process = new Process();
             process.StartInfo.CreateNoWindow = true;
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -73,6 +72,7 @@ namespace Telerik.CommonInstaller.Installation.Exe
             // shows the raw, unexpanded arguments.
             process.StartInfo.Arguments = this.DetokenizeString(arguments);
 
+            this.installationRunning = true;
             try
             {
                 process.Start();
@@ -83,20 +83,23 @@ namespace Telerik.CommonInstaller.Installation.Exe
             catch (Exception ex)
             {
                 this.installationRunning = false;
+                process.Dispose();
                 // Trim removes the trailing space left when arguments is empty.
                 throw new ExeInstallerException($"Installation failed. Command executed: {filePath} {arguments}".Trim(), ex);
             }
 
             this.installationRunning = false;
+            var exitCode = process.ExitCode;
+            process.Dispose();
             // 3010 is the standard Windows Installer code for success with a reboot pending, so it
             // is not treated as a failure.
-            if (process.ExitCode == 0)
+            if (exitCode == 0)
             {
-                return new ExeInstallerResult(ExeInstallerResultType.Success, process.ExitCode);
+                return new ExeInstallerResult(ExeInstallerResultType.Success, exitCode);
             }
-            else if (process.ExitCode == 3010)
+            else if (exitCode == 3010)
             {
-                return new ExeInstallerResult(ExeInstallerResultType.RestartRequired, process.ExitCode);
+                return new ExeInstallerResult(ExeInstallerResultType.RestartRequired, exitCode);
             }
             else
             {
@@ -108,11 +111,11 @@ namespace Telerik.CommonInstaller.Installation.Exe
                     // path. That result's OperationLogPath is an empty string.
                     if (this.logFileMerger.TryMergeLogFiles(logFiles, logFilePath))
                     {
-                        return new ExeInstallerResult(ExeInstallerResultType.Failure, process.ExitCode, logFilePath);
+                        return new ExeInstallerResult(ExeInstallerResultType.Failure, exitCode, logFilePath);
                     }
                 }
 
-                return new ExeInstallerResult(ExeInstallerResultType.Failure, process.ExitCode);
+                return new ExeInstallerResult(ExeInstallerResultType.Failure, exitCode);
             }
         }
 
