@@ -58,6 +58,7 @@ namespace Telerik.CommonInstaller.Installation.Helpers
                 catch (AbandonedMutexException)
                 {
                     // An abandoned mutex is treated as the installer not running.
+                    locked = true;
                     return false;
                 }
                 finally
