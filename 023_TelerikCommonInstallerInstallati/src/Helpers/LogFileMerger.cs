@@ -91,19 +91,20 @@ namespace Telerik.CommonInstaller.Installation.Helpers
 
         private void MergeLogFiles(string[] logFilePaths, string targetLogFile)
         {
-            var textWritter = this.GetTextWriter(targetLogFile);
-
-            foreach (var logFile in logFilePaths)
+            using (var textWritter = this.GetTextWriter(targetLogFile))
             {
-                if (this.CheckFileExists(logFile))
+                foreach (var logFile in logFilePaths)
                 {
-                    textWritter.WriteLine(LogFileMerger.HeaderFormatString, logFile);
-                    textWritter.WriteLine(ReadLockedFile(logFile));
-                    textWritter.WriteLine(LogFileMerger.FooterFormatString, logFile);
+                    if (this.CheckFileExists(logFile))
+                    {
+                        textWritter.WriteLine(LogFileMerger.HeaderFormatString, logFile);
+                        textWritter.WriteLine(ReadLockedFile(logFile));
+                        textWritter.WriteLine(LogFileMerger.FooterFormatString, logFile);
+                    }
                 }
-            }
 
-            textWritter.Close();
+                textWritter.Close();
+            }
         }
     }
 }
