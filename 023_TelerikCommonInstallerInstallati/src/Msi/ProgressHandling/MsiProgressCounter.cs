@@ -155,10 +155,14 @@ namespace Telerik.CommonInstaller.Installation.Msi.ProgressHandling
                 MsiProgressMessages.ActionInfoMessage actionInfoMesage =
                     currentMessage as MsiProgressMessages.ActionInfoMessage;
                 // When the action-info message does not ask for counting per action-data message,
-                // the previous step is kept rather than cleared.
+                // the step is cleared.
                 if (actionInfoMesage.ShouldIncrementPerActionData)
                 {
                     this.ticksPerActionData = actionInfoMesage.TicksPerActionData;
+                }
+                else
+                {
+                    this.ticksPerActionData = 0;
                 }
             }
             else if (currentMessage is MsiProgressMessages.ProgressReportMessage)
