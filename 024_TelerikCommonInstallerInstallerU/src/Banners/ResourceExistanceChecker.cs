@@ -20,7 +20,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Banners
         {
             try
             {
-                this.GetRemoteStream(path);
+                StreamResourceInfo resourceInfo = this.GetRemoteStream(path);
+                if (resourceInfo != null && resourceInfo.Stream != null)
+                {
+                    resourceInfo.Stream.Dispose();
+                }
                 return true;
             }
             catch (Exception exception)
