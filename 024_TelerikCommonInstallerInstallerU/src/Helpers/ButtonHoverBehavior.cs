@@ -64,6 +64,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
 			timer.Tick += (o, a) =>
 				{
 					// Call Command when hover duration is met
+					((DispatcherTimer)o).Stop();
 					CallCommand(sender);
 				};
 
