@@ -46,8 +46,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         /// </summary>
         private InstallationProgressPageViewModel lastInstallationProgressPageViewModel;
         /// <summary>
-        /// Set on the authentication path and never reset. Once the authentication page has been
-        /// built, later progress requests skip access verification and selection tracking.
+        /// Set on the authentication path and reset whenever the preview page is built. While it is
+        /// set, progress requests skip access verification and selection tracking.
         /// </summary>
         private bool verifiedAccessInAuthenticationPage;
 
@@ -111,6 +111,9 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             // The type check is virtual so that a derived repository can map its own preview type.
             if (CheckIsProductsPreviewPageViewModel(typeof(T)) && productsSelectionPageViewModel != null)
             {
+                // The selection may have changed since the authentication page was built.
+                verifiedAccessInAuthenticationPage = false;
+
                 var pendingProductActions = ProductsSelectionPageViewModel.GetPendingProductActions();
                 // An empty pending list leaves nothing to preview, so navigation is refused with a
                 // NavigationException.
