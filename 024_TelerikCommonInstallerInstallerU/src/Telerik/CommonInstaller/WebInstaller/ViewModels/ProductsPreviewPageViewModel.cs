@@ -42,7 +42,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
             // Feature changes rebuild the base estimate, so a speed that is already known is
             // applied again here to keep download times on the new estimate.
-            if (downloadSpeedChecker.DownloadSpeedCheckFinished)
+            if (downloadSpeedChecker != null && downloadSpeedChecker.DownloadSpeedCheckFinished)
             {
                 this.EstimationDetailsViewModel.UpdateDownloadTimeEstimates(downloadSpeedChecker.AverageDownloadSpeed);
             }
