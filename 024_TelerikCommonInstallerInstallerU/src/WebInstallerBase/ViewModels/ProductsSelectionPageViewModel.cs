@@ -276,7 +276,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 
         private void ShowEstimationDetails(object param)
         {
-            this.estimationDetailsService.ShowEstimationDetailsDialog(this.EstimationDetailsViewModel);
+            this.estimationDetailsService?.ShowEstimationDetailsDialog(this.EstimationDetailsViewModel);
         }
 
         private void CheckPrivacyPolicy(object obj)
