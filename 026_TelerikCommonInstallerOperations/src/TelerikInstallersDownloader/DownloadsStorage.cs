@@ -144,14 +144,15 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
                     {
                         if (!this.disposed)
                         {
+                            this.disposed = true;
+                            GC.SuppressFinalize(this);
+
                             // Remove deletes the store's contents, and the using then disposes the
                             // store object.
                             using (storage)
                             {
                                 storage.Remove();
                             }
-
-                            this.disposed = true;
                         }
 
                         storage = null;
@@ -253,7 +254,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
         /// <summary>
         /// Accepts retryCount from 0 to 100 and makes up to retryCount plus one attempts; with
         /// retryCount 3, retry runs 3, 2, 1, 0, giving four attempts. Each IOException moves on to
-        /// the next attempt, and a plain Exception is thrown once all attempts fail.
+        /// the next attempt, and the last IOException is rethrown once all attempts fail.
         /// </summary>
         private Stream GetFileStream(int retryCount, FileMode fileMode, FileAccess fileAccess, FileShare fileShare, ref string fileName)
         {
@@ -282,7 +283,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
                 }
                 catch (IOException)
                 {
-                    if (retry < 0)
+                    if (retry <= 0)
                     {
                         throw;
                     }
