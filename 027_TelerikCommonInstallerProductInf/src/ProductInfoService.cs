@@ -147,7 +147,10 @@ namespace Telerik.CommonInstaller.ProductInfoService {
             if (this.ShouldRetry(innerException)) {
                 connectivityIssuesRetryAttemptCount++;
 
-                return this.TryDeserializeRemoteObject<T>(sourceUri, sourceName);
+                var result = this.TryDeserializeRemoteObject<T>(sourceUri, sourceName);
+                connectivityIssuesRetryAttemptCount = 0;
+
+                return result;
             }
 
             var message = String.Format(ConnectivityExceptionFormatString, sourceName, connectivityIssuesRetryAttemptCount);
