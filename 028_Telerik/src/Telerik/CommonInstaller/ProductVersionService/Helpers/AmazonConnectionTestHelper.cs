@@ -38,9 +38,12 @@ namespace Telerik.CommonInstaller.ProductVersionService.Helpers
             {
                 // Any response counts as reachable; the response is not inspected further, and a
                 // WebException (including HTTP error statuses) yields false.
-                if (req.GetResponse() != null)
+                using (var response = req.GetResponse())
                 {
-                    return true;
+                    if (response != null)
+                    {
+                        return true;
+                    }
                 }
             }
             catch (WebException )
