@@ -136,9 +136,10 @@ namespace Telerik.CommonInstaller.ProductVersionService
             }
 
             // OpenMappedExeConfiguration needs a file path, which is why the resource is first
-            // written to a temp file. The temp file is not deleted here.
+            // written to a temp file. The temp file is deleted once the configuration is opened.
             var configurationFileMap = new ExeConfigurationFileMap { ExeConfigFilename = configurationFile };
             var configuration = ConfigurationManager.OpenMappedExeConfiguration(configurationFileMap, ConfigurationUserLevel.None);
+            File.Delete(configurationFile);
 
             return configuration;
         }
