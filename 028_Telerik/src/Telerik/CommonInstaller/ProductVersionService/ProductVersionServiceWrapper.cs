@@ -350,7 +350,7 @@ namespace Telerik.CommonInstaller.ProductVersionService
 
         /// <summary>
         /// Tries the call up to DefaultRetryCount (3) times with no delay, and stops at the first
-        /// success.
+        /// success, or at a server fault or timeout, since the server may already have acted.
         /// </summary>
         private void RetryExecuteWebServiceCall(Action webServiceCall)
         {
@@ -369,6 +369,10 @@ namespace Telerik.CommonInstaller.ProductVersionService
                 catch (Exception ex)
                 {
                     savedException = ex;
+                    if (ex is FaultException || ex is TimeoutException)
+                    {
+                        break;
+                    }
                 }
             }
 
