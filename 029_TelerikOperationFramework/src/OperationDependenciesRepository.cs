@@ -33,9 +33,12 @@ namespace Telerik.OperationFramework
         {
             get
             {
-                if (this.dependencies.ContainsKey(operation))
+                lock (syncLock)
                 {
-                    return this.dependencies[operation];
+                    if (this.dependencies.ContainsKey(operation))
+                    {
+                        return this.dependencies[operation];
+                    }
                 }
 
                 var operationTitle = operation.Cookie.OperationTitle;
