@@ -34,6 +34,7 @@ namespace Telerik.OperationFramework
 
         protected void CancelOperation(ObservableOperation operation)
         {
+            lock (this.QueuedOperations)
             lock (this.SharedOperations)
             {
                 if (this.SharedOperations.ContainsKey(operation))
