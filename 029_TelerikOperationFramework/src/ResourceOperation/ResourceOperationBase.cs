@@ -58,15 +58,15 @@ namespace Telerik.OperationFramework.ResourceOperation
 
         protected void OnAcquired(object token)
         {
-            this.OnStarted();
             this.resourceToken = token;
             lock (this.workOperation)
             {
                 if (this.cancelledBeforeWork)
                 {
-                    this.OnFinish();
+                    this.OnFinish(this.ReleaseResource);
                     return;
                 }
+                this.OnStarted();
                 this.OnStartWork();
                 this.working = true;
             }
