@@ -1,7 +1,7 @@
 /*
  * Shows the bundled help document. When the control loads, the XPS file is opened read-only from a
  * path relative to the process's working directory, its fixed document sequence is handed to the
- * viewer, and the package is then closed by the using block.
+ * viewer, and the package is kept open so the viewer can load its pages on demand.
  */
 using System.IO;
 using System.Windows;
@@ -17,6 +17,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Controls
     {
         private const string DocumentationRelativePath = @"Help\ControlPanelHelp.xps";
 
+        private XpsDocument xpsDocument;
+
         public DocumenationViewer()
         {
             this.InitializeComponent();
@@ -24,10 +26,12 @@ namespace Telerik.CommonInstaller.ControlPanel.Controls
 
         private void UserControlLoaded(object sender, RoutedEventArgs e)
         {
-            using (var xpsDocument = new XpsDocument(DocumentationRelativePath, FileAccess.Read))
+            if (this.xpsDocument == null)
             {
-                this.viewer.Document = xpsDocument.GetFixedDocumentSequence();
+                this.xpsDocument = new XpsDocument(DocumentationRelativePath, FileAccess.Read);
             }
+
+            this.viewer.Document = this.xpsDocument.GetFixedDocumentSequence();
         }        
     }
 }
