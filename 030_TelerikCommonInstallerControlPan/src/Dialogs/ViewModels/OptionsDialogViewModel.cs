@@ -371,10 +371,11 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels
         }
 
         /// <summary>
-        /// Declining only shows the delete button again; no files are touched.
+        /// Declining hides the confirmation and shows the delete button again; no files are touched.
         /// </summary>
         private void NoButtonClicked(object param)
         {
+            this.DeleteCacheConfirmVisible = false;
             this.DeleteCacheButtonVisible = true;
         }
 
@@ -386,6 +387,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Dialogs.ViewModels
         {
             this.DeleteCacheButtonVisible = true;
             this.DeleteCacheButtonEnabled = this.deleteCacheErrorVisible;
+            this.DeleteCacheErrorVisible = false;
         }
 
         /// <summary>
