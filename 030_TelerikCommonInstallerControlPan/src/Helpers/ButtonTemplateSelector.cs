@@ -118,7 +118,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
 					}
 				case DialogOption.Close:
 					{
-						return this.CancelButtonTemplate;
+						return this.CloseButtonTemplate;
 					}
 				case DialogOption.Retry:
 					{
