@@ -30,7 +30,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
             set
             {
                 maxOffset = value;
-                RaisePropertyChanged("Offset");
+                Offset = ConvertIndex(index, maxOffset);
             }
         }
 
