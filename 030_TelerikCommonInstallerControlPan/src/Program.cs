@@ -83,9 +83,16 @@ namespace Telerik.CommonInstaller.ControlPanel
 
         private static Version GetInstalledApplicationVersion(string applicationFilePath)
         {
-            var relatedAppVersionInfo = FileVersionInfo.GetVersionInfo(applicationFilePath);
+            try
+            {
+                var relatedAppVersionInfo = FileVersionInfo.GetVersionInfo(applicationFilePath);
 
-            return new Version(relatedAppVersionInfo.FileVersion);
+                return new Version(relatedAppVersionInfo.FileVersion);
+            }
+            catch (Exception)
+            {
+                return new Version(0, 0);
+            }
         }
     }
 }
