@@ -502,6 +502,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels
         {
             // The delete button comes back with its enabled state unchanged, since nothing was
             // deleted.
+            this.DeleteCacheConfirmVisible = false;
             this.DeleteCacheButtonVisible = true;
         }
 
@@ -512,6 +513,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels
             // enabled for another try. After a successful clean it comes back disabled, because
             // the folder is then empty.
             this.DeleteCacheButtonEnabled = this.deleteCacheErrorVisible;
+            this.DeleteCacheErrorVisible = false;
         }
         
         private void LoadCurrentSettings()
