@@ -199,7 +199,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
 		/// <summary>
 		/// The install action of the first visible beta version, found in
-		/// InitializeVisibleVersions; a later run does not clear it if no beta is found.
+		/// InitializeVisibleVersions; it is cleared when no beta is found.
 		/// </summary>
 		public ProductActionViewModel InstallBetaAction { get; private set; }
 
@@ -575,6 +575,10 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 			if (betaVersionVm != null)
 			{
 				this.InstallBetaAction = betaVersionVm.Actions.First(a => a.Action is ProductInstallAction);
+			}
+			else
+			{
+				this.InstallBetaAction = null;
 			}
 
 			if (this.InstallBetaAction != null && this.IsInstalled == true)
