@@ -14,10 +14,10 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
     internal class ControlPanelLauncher
     {
         /// <summary>
-        /// Compared with the caught exception's ErrorCode to tell a refused elevation apart from
+        /// Compared with the caught exception's NativeErrorCode to tell a refused elevation apart from
         /// other start failures.
         /// </summary>
-        private const int ERROR_CANCELLED = -2147467259;
+        private const int ERROR_CANCELLED = 1223;
         private const string InstalledAppRegistry = @"HKEY_LOCAL_MACHINE\Software\Telerik\ControlPanel";
         private const string InstalledAppRegistryValue = "ExecutablePath";
 
@@ -65,7 +65,7 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
         private static bool IsElevationRefusedException(Exception e)
         {
             var innermost = e as Win32Exception;
-            return innermost != null && innermost.ErrorCode == ERROR_CANCELLED;
+            return innermost != null && innermost.NativeErrorCode == ERROR_CANCELLED;
         }
     }
 }
