@@ -58,8 +58,12 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.ViewModels
                 string.Empty) as string;
 
             bool isControlPanelInstalled = !string.IsNullOrEmpty(pathToControlPanel);
-            bool isAlreadyRunningControlPanel = isControlPanelInstalled 
-                && pathToControlPanel.Equals(System.Diagnostics.Process.GetCurrentProcess().Modules[0].FileName, StringComparison.OrdinalIgnoreCase);
+            bool isAlreadyRunningControlPanel;
+            using (var currentProcess = System.Diagnostics.Process.GetCurrentProcess())
+            {
+                isAlreadyRunningControlPanel = isControlPanelInstalled 
+                    && pathToControlPanel.Equals(currentProcess.Modules[0].FileName, StringComparison.OrdinalIgnoreCase);
+            }
 
             if (!isControlPanelInstalled || isAlreadyRunningControlPanel)
             {
@@ -68,9 +72,11 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.ViewModels
 
             try
             {
-                var controlPanelProcess = new System.Diagnostics.Process();
-                controlPanelProcess.StartInfo.FileName = pathToControlPanel;
-                controlPanelProcess.Start();
+                using (var controlPanelProcess = new System.Diagnostics.Process())
+                {
+                    controlPanelProcess.StartInfo.FileName = pathToControlPanel;
+                    controlPanelProcess.Start();
+                }
             }
             catch (Exception ex)
             {
