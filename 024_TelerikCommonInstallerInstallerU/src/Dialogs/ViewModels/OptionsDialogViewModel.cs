@@ -343,12 +343,14 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels
         private void NoButtonClicked(object param)
         {
             this.DeleteCacheButtonVisible = true;
+            this.DeleteCacheConfirmVisible = false;
         }
 
         private void OkButtonClicked(object param)
         {
             this.DeleteCacheButtonVisible = true;
             this.DeleteCacheButtonEnabled = deleteCacheErrorVisible;
+            this.DeleteCacheErrorVisible = false;
         }
 
         private void LoadCurrentSettings()
