@@ -25,6 +25,7 @@ public static class ConfigurationLoader
         }
         System.Configuration.ExeConfigurationFileMap fileMap = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = configurationFile };
         System.Configuration.Configuration configuration = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(fileMap, System.Configuration.ConfigurationUserLevel.None);
+        File.Delete(configurationFile);
         PointAtServicesAddress(configuration.AppSettings.Settings);
         return configuration;
     }
