@@ -37,9 +37,11 @@ namespace Telerik.CommonInstaller.ControlPanel.Notifier.Helpers
 
             try
             {
-                var psi = new System.Diagnostics.Process();
-                psi.StartInfo.FileName = executablePath;
-                psi.Start();
+                using (var psi = new System.Diagnostics.Process())
+                {
+                    psi.StartInfo.FileName = executablePath;
+                    psi.Start();
+                }
 
                 var payload = PayloadFactory.GetControlPanelLaunchedPayload();
                 ProductVersionServiceWrapper.Instance.ReportMetricsAsync(PayloadFactory.ControlPanelLaunchedMetricType, payload);
