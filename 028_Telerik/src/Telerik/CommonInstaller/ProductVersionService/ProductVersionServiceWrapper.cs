@@ -395,6 +395,7 @@ namespace Telerik.CommonInstaller.ProductVersionService
                 // Each retry runs a full new round of 3 attempts, so with 2 approvals a call can
                 // be tried 9 times.
                 this.TryExecuteWebServiceCall(webServiceCall);
+                connectivityIssuesRetryAttemptCount = 0;
             }
             else
             {
