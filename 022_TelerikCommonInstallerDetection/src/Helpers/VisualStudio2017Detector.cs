@@ -62,10 +62,10 @@ namespace Telerik.CommonInstaller.Detection.Helpers
 
 		public virtual string GetVisualStudioInstancePath(IEnumerable<string> requiredPackages)
 		{
-			// Copies are ordered newest first by the version string; the result is null when no
+			// Copies are ordered newest first by parsed version number; the result is null when no
 			// copy has every package.
 			var vsInstance = this.visualStudioInstances
-				.OrderByDescending(instance => instance.InstallationVersion)
+				.OrderByDescending(instance => { Version version; return Version.TryParse(instance.InstallationVersion, out version) ? version : new Version(0, 0); })
 				.Where(instance => CheckPackagesAreInstalled(instance, requiredPackages))
 				.FirstOrDefault();
 
