@@ -299,11 +299,11 @@ namespace Telerik.CommonInstaller.Application.DataModel
 
         public virtual void RefreshState()
         {
-            // Clears only the installation state, the blocking-issue flag and the feature set.
-            // Fields, newer/identical/parallel/repair results and the blocking description remain
-            // cached.
+            // Clears only the installation state, the blocking-issue flag and description and the
+            // feature set. Fields and newer/identical/parallel/repair results remain cached.
             this.installationState = null;
             this.hasBlockingIssues = null;
+            this.blockingIssuesShortDescription = null;
             this.visibleFeatureSet = null;
 
             // Rebuilds the visible feature set at once, so later reads of ProductInstallationState
