@@ -51,6 +51,13 @@ namespace Telerik.CommonInstaller.Tests.P018
                 Assert.Equal(new Uri("http://proxy.example:8080/"), proxy.Address);
                 Assert.Equal("OFFICE", ((NetworkCredential)proxy.Credentials).Domain);
                 Assert.Equal("dev", ((NetworkCredential)proxy.Credentials).UserName);
+
+                // The options dialog saves the system proxy turned off with no proxy and no port; the next start
+                // connects directly, as the session that saved it did.
+                settings.ProxySettings = new ProxySettings { Proxy = string.Empty, Port = null };
+                repository.Save(settings);
+                repository.EnsureSettingsInitialized();
+                Assert.Null(WebRequest.DefaultWebProxy);
             }
             finally
             {
