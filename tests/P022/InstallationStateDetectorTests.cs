@@ -66,6 +66,14 @@ namespace Telerik.CommonInstaller.Tests.P022
                 new FileSystemDetectionInfo { FilePath = Path.Combine(Path.GetTempPath(), "missing.dll") },
                 new OSVersionDetectionInfo { MaximumVersionString = "0.1" })));
             Assert.Equal(InstallationState.Installed, detector.GetInstallationState(Or(Registry("Version", "3.0"), new OSVersionDetectionInfo { MinimumVersionString = "0.1" })));
+
+            // The value names carry the versions: the newest, 2.1.0, meets a minimum of 2.1.0 but not 2.2.0.
+            var versions = new RegistryOperator().CreateRegistryKey(SystemWrappers.Registry.RegistryRoot.LocalMachine, SystemWrappers.Registry.RegistryPlatform.Platform64Bit, RegistryKey + @"\Versions");
+            versions.SetValue("1.0.0", string.Empty);
+            versions.SetValue("2.1.0", string.Empty);
+            Func<string, RegistryDetectionInfo> byValueNames = minimum => new RegistryDetectionInfo { RegistryType = RegistryType.LocalMachine, RegistryPlatform = RegistryPlatform.X64, RegistryKey = RegistryKey + @"\Versions", SemanticMinimalRegistryValueName = minimum };
+            Assert.Equal(InstallationState.Installed, detector.GetInstallationState(byValueNames("2.1.0")));
+            Assert.Equal(InstallationState.NotInstalled, detector.GetInstallationState(byValueNames("2.2.0")));
         }
 
         [Fact]
