@@ -7,6 +7,7 @@ using System.Threading;
 using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
 using Telerik.OperationFramework.Operation;
+using Telerik.OperationFramework.ResourceOperation;
 using Xunit;
 
 namespace Telerik.CommonInstaller.Tests.P029
@@ -34,6 +35,71 @@ namespace Telerik.CommonInstaller.Tests.P029
         }
 
         private static int nextHash = 1000;
+
+        // Found again by its hash, as the manager shares a queued operation between sequences.
+        private class StartInfo : OperationStartInfoBase
+        {
+            private readonly int hash;
+            private readonly Func<OperationBase> create;
+
+            public StartInfo(int hash, Func<OperationBase> create) : base("operation" + hash, string.Empty)
+            {
+                this.hash = hash;
+                this.create = create;
+            }
+
+            protected override OperationBase CreateOperation() => this.create();
+
+            protected override bool EqualTo(object obj) => obj.GetHashCode() == this.hash;
+
+            protected override int GenerateHashCode() => this.hash;
+        }
+
+        // Runs until cancelled; its cancel takes a while, as an installer's does.
+        private class SlowCancelOperation : OperationBase
+        {
+            public readonly ManualResetEventSlim Cancelling = new ManualResetEventSlim();
+
+            protected override void OnStartAsync() => this.OnStarted();
+
+            protected override void OnCancelAsync()
+            {
+                this.Cancelling.Set();
+                Thread.Sleep(300);
+                this.OnCancelled();
+            }
+        }
+
+        // A pool that grants its resource only when the test says so.
+        private class HeldPool : IResourcePool
+        {
+            public volatile ResourceAcquisitionCallback Waiting;
+            public readonly ConcurrentQueue<object> Released = new ConcurrentQueue<object>();
+
+            public void RequestResource(ResourceAcquisitionCallback callback) => this.Waiting = callback;
+
+            public void ReleaseResource(object resourceToken) => this.Released.Enqueue(resourceToken);
+        }
+
+        private class PooledOperation : ResourceOperationBase
+        {
+            public int StartedWork;
+            public int FinishedWork;
+
+            public PooledOperation(IResourcePool pool) : base(pool) { }
+
+            protected override void OnWorkScheduled() { }
+
+            protected override void OnStartWork()
+            {
+                this.StartedWork++;
+                this.OnCompleted();
+            }
+
+            protected override void OnCancelWork() { }
+
+            protected override void OnFinishWork() => this.FinishedWork++;
+        }
 
         private static ActionOperationStartInfo Action(string title, Action action)
         {
@@ -85,6 +151,44 @@ namespace Telerik.CommonInstaller.Tests.P029
             Assert.Same(error, failed.ErrorDetails.Exception);
             Assert.Equal(OperationState.Cancelled, cookie.OperationCookies.Single(c => c.OperationTitle == "configure").OperationState);
             Assert.False(ran);
+        }
+
+        [Fact]
+        public void QueueingAnOperationWhileItIsBeingCancelledDoesNotDeadlock()
+        {
+            var manager = new OperationManager();
+            var operation = new SlowCancelOperation();
+            int hash = Interlocked.Increment(ref nextHash);
+            var cookie = manager.QueueSequence(new Dependencies().Add(new StartInfo(hash, () => operation)));
+            cookie.StartSequence();
+
+            var cancel = new Thread(() => cookie.CancelSequence()) { IsBackground = true };
+            cancel.Start();
+            Assert.True(operation.Cancelling.Wait(5000));
+            var queue = new Thread(() => manager.QueueSequence(new Dependencies().Add(new StartInfo(hash, () => new SlowCancelOperation())))) { IsBackground = true };
+            queue.Start();
+
+            Assert.True(cancel.Join(5000));
+            Assert.True(queue.Join(5000));
+        }
+
+        [Fact]
+        public void OperationCancelledWhileWaitingForItsResourceNeverDoesItsWork()
+        {
+            var pool = new HeldPool();
+            var operation = new PooledOperation(pool);
+            var cookie = new OperationManager().QueueSequence(new Dependencies().Add(new StartInfo(Interlocked.Increment(ref nextHash), () => operation)));
+            cookie.StartSequence();
+            Assert.True(SpinWait.SpinUntil(() => pool.Waiting != null, 5000));
+
+            cookie.CancelSequence();
+            var token = new object();
+            pool.Waiting(token);
+
+            Assert.Equal(OperationState.Cancelled, cookie.OperationCookies.Single().OperationState);
+            Assert.Equal(0, operation.StartedWork);
+            Assert.Equal(0, operation.FinishedWork);
+            Assert.Contains(token, pool.Released);
         }
     }
 }
