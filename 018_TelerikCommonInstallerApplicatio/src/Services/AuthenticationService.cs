@@ -239,8 +239,8 @@ namespace Telerik.CommonInstaller.Application.Services
         {
             try
             {
-                var heleder = new HandledErrorMetricsReporter();
-                heleder.ReportAsync(ex, errorCategory);
+                var reporter = new HandledErrorMetricsReporter();
+                reporter.ReportAsync(ex, errorCategory);
             }
             catch
             {

@@ -30,8 +30,8 @@ namespace Telerik.CommonInstaller.Application.UserSettings
             }
             catch (Exception ex)
             {
-                var heleder = new HandledErrorMetricsReporter();
-                heleder.ReportAsync(ex, "UserSettingsFileLockedError");
+                var reporter = new HandledErrorMetricsReporter();
+                reporter.ReportAsync(ex, "UserSettingsFileLockedError");
             }
         }
 
