@@ -171,15 +171,15 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 InstallationService installationService = new InstallationService();
                 var productVersions = pendingActions.Select(pa => pa.Product);
                 BannerIterationInfo bannerIterationInfo = this.GetBannerIterationInfo(productVersions);
-                // The banner is shown unless every pending action is an uninstall; one install or
-                // update among them is enough to show it.
-                bool showLimerickBanner = pendingActions.Any(a => !(a is UninstallAction || a is UninstallAllAction));
+                // Download progress is shown unless every pending action is an uninstall; one install
+                // or update among them is enough to show it.
+                bool showDownloadProgress = pendingActions.Any(a => !(a is UninstallAction || a is UninstallAllAction));
                 var installationProgress = new InstallationProgressPageViewModel(pendingActions, 
                     products, 
                     installationService, 
                     bannerIterationInfo, 
                     new NavigationEventArgs(NavigationAction.Products),
-                    showLimerickBanner);
+                    showDownloadProgress);
                 // BuildUp injects the container's property dependencies into the view model
                 // created here; it runs before StartBannerIteration so that those dependencies are
                 // in place.
@@ -312,20 +312,20 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
                 throw new InvalidOperationException(GetMissingActionsErrorMessage());
             }
 
-            var navigationEventArgs2 = new NavigationEventArgs(NavigationAction.Install);
+            var nextStep = new NavigationEventArgs(NavigationAction.Install);
 
             // The existing preview view model is reused and only re-initialized; the Back
             // navigation args are created only for the first instance.
             if (this.previewPageViewModel != null)
             {
                 // This is done to preserve the previews state.
-                this.previewPageViewModel.Initialize(pendingActions, navigationEventArgs2);
+                this.previewPageViewModel.Initialize(pendingActions, nextStep);
             }
             else
             {
-                var navigationEventArgs1 = new NavigationEventArgs(NavigationAction.Back);
+                var previousStep = new NavigationEventArgs(NavigationAction.Back);
 
-                this.previewPageViewModel = new ProductsPreviewPageViewModel(pendingActions, navigationEventArgs1, navigationEventArgs2, this.ProductCollection.AdditionalInfo);
+                this.previewPageViewModel = new ProductsPreviewPageViewModel(pendingActions, previousStep, nextStep, this.ProductCollection.AdditionalInfo);
             }
 
             return container.BuildUp<ProductsPreviewPageViewModel>(this.previewPageViewModel);
