@@ -80,17 +80,17 @@ namespace Telerik.CommonInstaller.Application.Estimation
             Dictionary<IInstallPackage, IList<IInstallPackage>> prerequisitesToPackages = new Dictionary<IInstallPackage, IList<IInstallPackage>>();
             foreach (IInstallPackage package in productPackageInfos.SelectMany(pc => pc.Packages).ToArray())
             {
-                foreach (var preqreq in this.prerequisitesHelper.GetMissingNotBlockedPrerequisites(package).ToArray())
+                foreach (var prerequisite in this.prerequisitesHelper.GetMissingNotBlockedPrerequisites(package).ToArray())
                 {
-                    if (!prerequisitesToPackages.ContainsKey(preqreq))
+                    if (!prerequisitesToPackages.ContainsKey(prerequisite))
                     {
                         var packageLst = new List<IInstallPackage>();
                         packageLst.Add(package);
-                        prerequisitesToPackages.Add(preqreq, packageLst);
+                        prerequisitesToPackages.Add(prerequisite, packageLst);
                     }
                     else
                     {
-                        prerequisitesToPackages[preqreq].Add(package);
+                        prerequisitesToPackages[prerequisite].Add(package);
                     }
                 }
             }
