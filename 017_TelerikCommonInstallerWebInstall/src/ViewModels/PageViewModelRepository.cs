@@ -360,11 +360,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         {
             InstallationSummary canceledInstallation = new InstallationSummary();
 
-            IList<ProductVersion> pm1Products = this.ProductsSelectionPageViewModel.ProductsSelector.GetNotBlockedSelectedProducts().Select(p => p.Product).ToArray();
+            IList<ProductVersion> selectedProducts = this.ProductsSelectionPageViewModel.ProductsSelector.GetNotBlockedSelectedProducts().Select(p => p.Product).ToArray();
             
-            foreach (ProductVersion pm1Product in pm1Products)
+            foreach (ProductVersion product in selectedProducts)
             {
-                canceledInstallation.Add(new ActionSummary(pm1Product, FinishState.Cancelled, null, ActionSummary.ActionType.Install));
+                canceledInstallation.Add(new ActionSummary(product, FinishState.Cancelled, null, ActionSummary.ActionType.Install));
             }
 
             return canceledInstallation;
