@@ -7,10 +7,10 @@ namespace Telerik.CommonInstaller.Application.Helpers
     {
         public static InstallationState GetInstallationState(this IInstallInfo telerikProduct)
         {
-            InstallationStateCache detectableComponentVisitor = new InstallationStateCache();
+            InstallationStateCache installationStateCache = new InstallationStateCache();
             foreach (IInstallPackage package in telerikProduct.InstallPackages)
             {
-                if (detectableComponentVisitor.GetInstallationState(package.Installer) == InstallationState.Installed)
+                if (installationStateCache.GetInstallationState(package.Installer) == InstallationState.Installed)
                 {
                     return InstallationState.Installed;
                 }

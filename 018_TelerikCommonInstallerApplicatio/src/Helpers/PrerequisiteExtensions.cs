@@ -7,15 +7,15 @@ namespace Telerik.CommonInstaller.Application.Helpers
     {
         public static bool CheckBlocked(this IPrerequisiteInfo prerequisite)
         {
-            InstallationStateCache detectableComponentVisitor = new InstallationStateCache();
+            InstallationStateCache installationStateCache = new InstallationStateCache();
             if (prerequisite.InstallPackage.Installer.BlockingCondition != null &&
-                detectableComponentVisitor.GetInstallationState(prerequisite.InstallPackage.Installer.BlockingCondition) == InstallationState.Installed)
+                installationStateCache.GetInstallationState(prerequisite.InstallPackage.Installer.BlockingCondition) == InstallationState.Installed)
             {
                 return true;
             }
 
             if (prerequisite.InstallPackage.Installer.RequiredCondition != null &&
-                detectableComponentVisitor.GetInstallationState(prerequisite.InstallPackage.Installer.RequiredCondition) == InstallationState.NotInstalled)
+                installationStateCache.GetInstallationState(prerequisite.InstallPackage.Installer.RequiredCondition) == InstallationState.NotInstalled)
             {
                 return true;
             }
@@ -25,9 +25,9 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
         public static bool CheckApplicable(this IPrerequisiteInfo prerequisite)
         {
-            InstallationStateCache detectableComponentVisitor = new InstallationStateCache();
+            InstallationStateCache installationStateCache = new InstallationStateCache();
             return prerequisite.PrerequisiteCondition == null ||
-                detectableComponentVisitor.GetInstallationState(prerequisite.PrerequisiteCondition) == InstallationState.Installed;
+                installationStateCache.GetInstallationState(prerequisite.PrerequisiteCondition) == InstallationState.Installed;
         }
     }
 }
