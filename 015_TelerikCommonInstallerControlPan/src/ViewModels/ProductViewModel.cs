@@ -85,8 +85,7 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
                 // Union keeps the remove action once and places it after the other actions. It is
                 // left out when Actions already holds the same instance.
-                IList<ProductActionViewModel> a = this.Actions.Union(new[]{this.RemoveAction}).ToArray();
-                return a;
+                return this.Actions.Union(new[]{this.RemoveAction}).ToArray();
             }
         }
 

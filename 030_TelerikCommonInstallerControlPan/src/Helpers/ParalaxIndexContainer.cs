@@ -62,10 +62,8 @@ namespace Telerik.CommonInstaller.ControlPanel.Helpers
 
         private static float ConvertIndex(float index, float maxOffset)
         {
-            float a = (float)Math.Abs(maxOffset * 0.2f);
-            float result = (float)(-1 * a * index);
-
-            return result;
+            float step = Math.Abs(maxOffset * 0.2f);
+            return -1 * step * index;
         }
 
         #endregion
