@@ -309,7 +309,7 @@ namespace Telerik.CommonInstaller.Application
             foreach (var package in product.InstallInfo.InstallPackages)
             {
                 IMsiInstallerInfo msiInstaller = package.Installer as IMsiInstallerInfo;
-                IEnumerable<RelatedInstaller> relatedInstallersToUninstall = this.UpgradeHelper.GetRelatedInstallations(msiInstaller).Select(i => i);
+                IEnumerable<RelatedInstaller> relatedInstallersToUninstall = this.UpgradeHelper.GetRelatedInstallations(msiInstaller);
                 foreach (var installerToUninstall in relatedInstallersToUninstall)
                 {
                     yield return this.CreateUninstallOperation(installerToUninstall.Installer, true);

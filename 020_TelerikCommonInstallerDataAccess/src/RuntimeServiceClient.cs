@@ -270,7 +270,7 @@ namespace Telerik.CommonInstaller.DataAccess
         {
             var localSessionId = this.sessionId;
             var sessionEnd = new SessionEnd(status);
-            this.SafeExecuteWebServiceCall(() => this.EventsService.LogSessionEnd(sessionEnd, localSessionId), (ILogEvent)sessionEnd);
+            this.SafeExecuteWebServiceCall(() => this.EventsService.LogSessionEnd(sessionEnd, localSessionId), sessionEnd);
         }
 
         public virtual void LogSessionEndAsync(string status)
@@ -305,7 +305,7 @@ namespace Telerik.CommonInstaller.DataAccess
         {
             Guid localSessionId = this.sessionId;
             var userCancelation = new UserCancelation(stepName, stepNumber);
-            this.SafeExecuteWebServiceCall(() => this.EventsService.LogUserCancelation(userCancelation, localSessionId), (ILogEvent)userCancelation);
+            this.SafeExecuteWebServiceCall(() => this.EventsService.LogUserCancelation(userCancelation, localSessionId), userCancelation);
         }
 
         public void LogUserCancelationAsync(string stepName, int stepNumber)
