@@ -13,7 +13,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
                 {
                     if (NativeMethods.IsIconic(process.MainWindowHandle))
                     {
-                        return NativeMethods.ShowWindowAsync(process.MainWindowHandle, 9);
+                        return NativeMethods.ShowWindowAsync(process.MainWindowHandle, NativeMethods.SwRestore);
                     }
 
                     return NativeMethods.SetForegroundWindow(process.MainWindowHandle);
