@@ -65,7 +65,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
 			// Copies are ordered newest first by parsed version number; the result is null when no
 			// copy has every package.
 			var vsInstance = this.visualStudioInstances
-				.OrderByDescending(instance => { Version version; return Version.TryParse(instance.InstallationVersion, out version) ? version : new Version(0, 0); })
+				.OrderByDescending(instance => VisualStudioDetector.ParseInstallationVersion(instance.InstallationVersion))
 				.Where(instance => CheckPackagesAreInstalled(instance, requiredPackages))
 				.FirstOrDefault();
 

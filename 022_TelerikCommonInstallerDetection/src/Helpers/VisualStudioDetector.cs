@@ -72,7 +72,7 @@ namespace Telerik.CommonInstaller.Detection.Helpers
             return matchingInstance?.InstallationPath;
         }
 
-        private static Version ParseInstallationVersion(string installationVersion)
+        internal static Version ParseInstallationVersion(string installationVersion)
         {
             Version version;
             return Version.TryParse(installationVersion, out version) ? version : new Version(0, 0);
