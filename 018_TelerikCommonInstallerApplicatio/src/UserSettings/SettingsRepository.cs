@@ -222,7 +222,11 @@ namespace Telerik.CommonInstaller.Application.UserSettings
 
         private void SetProxySettingsIfRequired()
         {
-            if (!Settings.Default.UseIESettings && Settings.Default.Port.HasValue)
+            if (Settings.Default.UseIESettings)
+            {
+                ProxyHelper.SetSystemWebProxy();
+            }
+            else if (Settings.Default.Port.HasValue)
             {
                 ProxyHelper.SetDefaultWebProxy(
                     Settings.Default.Proxy,
@@ -231,14 +235,10 @@ namespace Telerik.CommonInstaller.Application.UserSettings
                     Settings.Default.Username,
                     stringEncryptor.Decrypt(Settings.Default.Password, entropy));
             }
-            else if (!Settings.Default.UseIESettings)
+            else
             {
                 // No proxy port given: a direct connection, as the options dialog set it when saving.
                 System.Net.WebRequest.DefaultWebProxy = null;
-            }
-            else
-            {
-                ProxyHelper.SetSystemWebProxy();
             }
         }
 
