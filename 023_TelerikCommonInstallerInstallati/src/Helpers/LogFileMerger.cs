@@ -102,8 +102,6 @@ namespace Telerik.CommonInstaller.Installation.Helpers
                         textWritter.WriteLine(LogFileMerger.FooterFormatString, logFile);
                     }
                 }
-
-                textWritter.Close();
             }
         }
     }
