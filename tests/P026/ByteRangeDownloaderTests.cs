@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;
 using Telerik.CommonInstaller.Operations.TelerikInstallersDownloader;
@@ -51,7 +52,6 @@ namespace Telerik.CommonInstaller.Tests.P026
 
             Task<DownloadContext> download = new ByteRangeDownloader().Start(address, 100000, report, out DownloadContext context, null, ThreeRetries());
             await Task.WhenAny(download, Task.Delay(TimeSpan.FromSeconds(30)));
-            server.Dispose();
 
             Assert.IsType<DownloadFinishedEvent>(events.Last());
             Assert.Equal(3, events.OfType<DownloadSegmentFinishedEvent>().Count());
@@ -62,11 +62,24 @@ namespace Telerik.CommonInstaller.Tests.P026
                 Assert.Equal(content, copy.ToArray());
             }
 
+            // Cancelled before its segments start, a download stops as cancelled; started again for the same address, it resumes to the end.
+            var downloader = new ByteRangeDownloader();
+            var cancellation = new CancellationTokenSource();
+            cancellation.Cancel();
+            var stopped = new BlockingCollection<DownloadEvent>();
+            await Task.WhenAny(downloader.Start(address, 100000, stopped.Add, out context, cancellation, ThreeRetries()), Task.Delay(TimeSpan.FromSeconds(30)));
+            Assert.IsType<DownloadCanceledEvent>(stopped.Last());
+            var resumed = new BlockingCollection<DownloadEvent>();
+            await Task.WhenAny(downloader.Start(address, 100000, resumed.Add, out context, null, ThreeRetries()), Task.Delay(TimeSpan.FromSeconds(30)));
+            server.Dispose();
+            Assert.IsType<DownloadFinishedEvent>(resumed.Last());
+
             var failing = new List<DownloadEvent>();
-            new ByteRangeDownloader().Start(OnFreePort(address.ToString()), 100000, failing.Add, out context, null, ThreeRetries());
+            Task<DownloadContext> failed = new ByteRangeDownloader().Start(OnFreePort(address.ToString()), 100000, failing.Add, out context, null, ThreeRetries());
 
             Assert.Equal(new[] { 1, 2, 3 }, failing.OfType<DownloadRetryingEvent>().Select(e => e.RetryingArguments.CurrentRetryCount));
             Assert.IsType<DownloadFailedEvent>(failing.Last());
+            Assert.True(failed.IsFaulted);
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             context.EventReporter = eventReporter;
             context.RemoteLocation = remoteLocation;
             context.DownloadChunkSize = downloadChunkSize;
-            context.CompletionSource = context.CompletionSource ?? new TaskCompletionSource<DownloadContext>(context);
+            context.CompletionSource = context.CompletionSource != null && !context.CompletionSource.Task.IsCompleted ? context.CompletionSource : new TaskCompletionSource<DownloadContext>(context);
             context.CancellationToken = cancellationTokenSource ?? new CancellationTokenSource();
             try
             {
@@ -87,6 +87,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
                 else
                 {
                     eventReporter.Create<DownloadFailedEvent>(context).WithErrors(new[] { ex }).WithMessage("An error occurred while determining byte range support for {0} - aborting download", remoteLocation).Report();
+                    context.CompletionSource.SetException(ex);
                     return context.CompletionSource.Task;
                 }
             }
@@ -118,7 +119,7 @@ namespace Telerik.CommonInstaller.Operations.TelerikInstallersDownloader
             {
                 try
                 {
-                    if (!context.ProtocolViolation && result.Any(t => ((Segment)t.AsyncState).Status == SegmentStatus.Cancelled) && !result.Any(t => t.IsFaulted))
+                    if (!context.ProtocolViolation && result.Any(t => t.IsCanceled || ((Segment)t.AsyncState).Status == SegmentStatus.Cancelled) && !result.Any(t => t.IsFaulted))
                     {
                         context.EventReporter.Create<DownloadCanceledEvent>(context).WithMessage("The download was canceled").Report();
                         context.CompletionSource.SetResult(context);
