@@ -85,6 +85,7 @@ namespace Telerik.CommonInstaller.Tests.P029
         {
             public int StartedWork;
             public int FinishedWork;
+            public Exception StartError;
 
             public PooledOperation(IResourcePool pool) : base(pool) { }
 
@@ -93,6 +94,11 @@ namespace Telerik.CommonInstaller.Tests.P029
             protected override void OnStartWork()
             {
                 this.StartedWork++;
+                if (this.StartError != null)
+                {
+                    throw this.StartError;
+                }
+
                 this.OnCompleted();
             }
 
@@ -189,6 +195,22 @@ namespace Telerik.CommonInstaller.Tests.P029
             Assert.Equal(0, operation.StartedWork);
             Assert.Equal(0, operation.FinishedWork);
             Assert.Contains(token, pool.Released);
+        }
+
+        [Fact]
+        public void WorkThatFailsToStartFailsItsOperationAndFreesItsPooledResource()
+        {
+            var pool = new ResourcePool(1);
+            var error = new InvalidOperationException("the installer could not start");
+            var operation = new PooledOperation(pool) { StartError = error };
+            var cookie = new OperationManager().QueueSequence(new Dependencies().Add(new StartInfo(Interlocked.Increment(ref nextHash), () => operation)));
+            cookie.StartSequence();
+
+            Assert.True(SpinWait.SpinUntil(() => cookie.OperationCookies.Single().OperationState == OperationState.Failed, 5000));
+            Assert.Same(error, cookie.OperationCookies.Single().ErrorDetails.Exception);
+            var granted = new ManualResetEventSlim();
+            pool.RequestResource(token => granted.Set());
+            Assert.True(granted.Wait(5000));
         }
     }
 }

@@ -66,9 +66,16 @@ namespace Telerik.OperationFramework.ResourceOperation
                     this.OnFinish(this.ReleaseResource);
                     return;
                 }
-                this.OnStarted();
-                this.OnStartWork();
-                this.working = true;
+                try
+                {
+                    this.OnStarted();
+                    this.OnStartWork();
+                    this.working = true;
+                }
+                catch (Exception ex)
+                {
+                    this.OnFailed(new ErrorDetails(ex));
+                }
             }
         }
 
