@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using Telerik.CommonInstaller.Application.ControlPanel;
 using Telerik.CommonInstaller.Application.Services;
+using Telerik.CommonInstaller.Tests.P015;
 using Telerik.CommonInstaller.Tests.P025;
 using Telerik.CommonInstaller.Tests.Services;
 using Xunit;
@@ -15,7 +16,7 @@ namespace Telerik.CommonInstaller.Tests.P018
 {
     // The control panel's self-update: a newer release of "CP" found at the stand-in, downloaded, and handed to msiexec
     // (stubs/msiexec on PATH, which records what it was asked); a download cancelled on its first progress starts
-    // nothing. The program fetches its own release once a run; this test run is one process, so the test forgets it
+    // nothing; one that fails is reported. The program fetches its own release once a run; this test run is one process, so the test forgets it
     // before and after.
     [Collection(ServicesStandIn.Collection)]
     public class SelfUpdaterTests
@@ -61,6 +62,11 @@ namespace Telerik.CommonInstaller.Tests.P018
                     Assert.Equal("/i", arguments[0]);
                     Assert.Equal(controlPanel.Package, File.ReadAllText(arguments[1]));
                     Assert.Equal(new[] { "PROCESSTOWAIT=Contoso.CommonInstaller.ControlPanel", "STARTAFTERINSTALL=1" }, arguments.Skip(4));
+
+                    // A download that fails (the release's file is gone) is reported, and the program goes on.
+                    File.Delete(controlPanel.PackagePath);
+                    new SelfUpdater().StartUpdateAsync();
+                    Assert.NotNull(ControlPanelServices.Arrived("metrics", m => (string)m["Type"] == "ControlPanelUpdateError" && m["Data"].ToString().Contains("404")));
                 }
             }
             finally

@@ -104,7 +104,18 @@ namespace Telerik.CommonInstaller.Application.ControlPanel
 
             AsyncCallback callback = r =>
             {
-                updateAction.EndInvoke(r);
+                try
+                {
+                    updateAction.EndInvoke(r);
+                }
+                catch (Exception ex)
+                {
+                    var reportDictionary = new Dictionary<string, object>
+                    {
+                        { "Exception", MetricsHelper.GetInnerMostExceptionMessage(ex) }
+                    };
+                    runtimeServiceClient.ReportMetricsAsync("ControlPanelUpdateError", reportDictionary);
+                }
             };
 
             updateAction.BeginInvoke(callback, null);
