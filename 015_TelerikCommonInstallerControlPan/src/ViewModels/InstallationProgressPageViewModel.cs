@@ -68,10 +68,9 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
             foreach (var item in products)
             {
-                // Only products with a succeeded action appear in the summary list; failed
-                // products show up only through the error reports. With several matches, the first
-                // one is used.
-                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Successful).FirstOrDefault();
+                // Each product with an action gets a row with how its action finished; with several
+                // matches, the first one is used.
+                var actionSummary = summary.ActionSummaries.Where(a => a.Product.Code == item.Code).FirstOrDefault();
 
                 if (actionSummary != null)
                 {

@@ -2,8 +2,8 @@
  * Follows installation on the control panel's progress page and, when the page navigates on after
  * any failed action, opens an error summary dialog. The dialog service is not a constructor
  * argument; Unity supplies it afterwards by calling the injection method. The summary lists
- * products whose action succeeded, matched by product code, beside the error info of every action
- * that recorded one.
+ * each product with how its action finished, matched by product code, beside the error info of
+ * every action that recorded one.
  */
 using System;
 using System.Collections.Generic;
@@ -90,14 +90,12 @@ namespace Telerik.CommonInstaller.ControlPanel.ViewModels
 
             foreach (var item in products)
             {
-                // Takes the first succeeded action for the product's code. With product A
-                // succeeded and product B failed, only A gets a row, and B's problem appears only
-                // through GetErrorReports.
-                var actionSummaryForProduct = summary.ActionSummaries.Where(a => a.Product.Code == item.Code && a.FinishState == FinishState.Succeeded).FirstOrDefault();
+                // Takes the first action for the product's code, succeeded or failed, so each
+                // product with an action gets a row with how it finished.
+                var actionSummaryForProduct = summary.ActionSummaries.Where(a => a.Product.Code == item.Code).FirstOrDefault();
 
                 if (actionSummaryForProduct != null)
                 {
-                    // FinishState is always Succeeded here, because of the filter above.
                     var productSummaryViewModel = new ProductSummaryViewModel(item.Name, item.Version, item.LicenseType.ToString(), item.Group, actionSummaryForProduct.FinishState);
 
                     productViewModels.Add(productSummaryViewModel);
